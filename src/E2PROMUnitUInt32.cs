@@ -1,0 +1,72 @@
+using System;
+
+namespace MineRel
+{
+    /// <summary>
+    /// E2PROM Unit UInt32
+    /// </summary>
+    public class E2PROMUnitUInt32
+    {
+        /// <summary>
+        /// E2PROM Offset
+        /// </summary>
+        private uint offset;
+
+        private E2PROMManager E2PROMManager { get; set; }
+
+        /// <summary>
+        /// The value is not held here; reads and writes go through the manager, four bytes from
+        /// offset.
+        /// </summary>
+        public uint Value
+        {
+            get
+            {
+                uint ret = 0x00000000;
+                E2PROMManager.Read(offset, ref ret);
+                return ret;
+            }
+            set
+            {
+                uint data = value;
+                E2PROMManager.Write(offset, data);
+            }
+        }
+
+        public uint OrigValue
+        {
+            get
+            {
+                uint ret = 0x00000000;
+                E2PROMManager.BackupRead(offset, ref ret);
+                return ret;
+            }
+        }
+
+        public bool IsChange()
+        {
+            // Compares the cached value with the backup copy holding the device contents.
+            return Value != OrigValue;
+        }
+
+        public void Reset()
+        {
+            Value = OrigValue;
+        }
+
+        public void WriteBack()
+        {
+            // Writes four bytes starting at offset on every call, changed or not.
+            E2PROMManager.WriteBack(offset, 4);
+        }
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public E2PROMUnitUInt32(E2PROMManager manager, uint _offset)
+        {
+            this.E2PROMManager = manager;
+            offset = _offset;
+        }
+    }
+}
