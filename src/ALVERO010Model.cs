@@ -116,7 +116,7 @@ namespace MineRel
                 {
                     try
                     {
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_WAKEUP_HPF_OFFSET, out ret);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_WAKEUP_HPF_OFFSET, ref ret);
                         return ret;
                     }
                     catch
@@ -136,7 +136,7 @@ namespace MineRel
                         byte currentValue = 0xff;
                         // Writes only when the stored byte differs, which avoids needless EEPROM
                         // writes and change notifications.
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_WAKEUP_HPF_OFFSET, out currentValue);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_WAKEUP_HPF_OFFSET, ref currentValue);
                         if (currentValue != value)
                         {
                             e2promManager.Write(E2PROMConstants.G_SENSOR_WAKEUP_HPF_OFFSET, value);
@@ -161,7 +161,7 @@ namespace MineRel
                 {
                     try
                     {
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_WAKEUP_HPF_FREQUENCY_OFFSET, out ret);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_WAKEUP_HPF_FREQUENCY_OFFSET, ref ret);
                         return ret;
                     }
                     catch
@@ -178,7 +178,7 @@ namespace MineRel
                     try
                     {
                         byte currentValue = 0xff;
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_WAKEUP_HPF_FREQUENCY_OFFSET, out currentValue);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_WAKEUP_HPF_FREQUENCY_OFFSET, ref currentValue);
                         if (currentValue != value)
                         {
                             e2promManager.Write(E2PROMConstants.G_SENSOR_WAKEUP_HPF_FREQUENCY_OFFSET, value);
@@ -202,7 +202,7 @@ namespace MineRel
                 {
                     try
                     {
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_HPF_OFFSET, out ret);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_HPF_OFFSET, ref ret);
                         return ret;
                     }
                     catch
@@ -219,7 +219,7 @@ namespace MineRel
                     try
                     {
                         byte currentValue = 0xff;
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_HPF_OFFSET, out currentValue);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_HPF_OFFSET, ref currentValue);
                         if (currentValue != value)
                         {
                             e2promManager.Write(E2PROMConstants.G_SENSOR_MEASUREMENT_HPF_OFFSET, value);
@@ -243,7 +243,7 @@ namespace MineRel
                 {
                     try
                     {
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_HPF_FREQUENCY_OFFSET, out ret);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_HPF_FREQUENCY_OFFSET, ref ret);
                         return ret;
                     }
                     catch
@@ -260,7 +260,7 @@ namespace MineRel
                     try
                     {
                         byte currentValue = 0xff;
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_HPF_FREQUENCY_OFFSET, out currentValue);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_HPF_FREQUENCY_OFFSET, ref currentValue);
                         if (currentValue != value)
                         {
 
@@ -512,7 +512,7 @@ namespace MineRel
                     {
                         ConnectKind ret = ConnectKind.Bluetooth;
                         byte val =0xff;
-                        e2promManager.Read(E2PROMConstants.WIFI_NETWORK_TYPE_OFFSET, out val);
+                        e2promManager.Read(E2PROMConstants.WIFI_NETWORK_TYPE_OFFSET, ref val);
                         switch ((E2PROMConstants.WIFI_NETWORK_TYPE)val)
                         {
                             case E2PROMConstants.WIFI_NETWORK_TYPE.INFRA:
@@ -573,7 +573,7 @@ namespace MineRel
                     try
                     {
                         byte val =0xff;
-                        e2promManager.Read(E2PROMConstants.WIFI_INFRASTRUCTURE_EN_OFFSET, out val);
+                        e2promManager.Read(E2PROMConstants.WIFI_INFRASTRUCTURE_EN_OFFSET, ref val);
                         return val == 1;
                     }
                     catch
@@ -603,7 +603,7 @@ namespace MineRel
                     try
                     {
                         byte val =0xff;
-                        e2promManager.Read(E2PROMConstants.WIFI_PEER2PEER_EN_OFFSET, out val);
+                        e2promManager.Read(E2PROMConstants.WIFI_PEER2PEER_EN_OFFSET, ref val);
                         return val == 1;
                     }
                     catch
@@ -641,7 +641,7 @@ namespace MineRel
                     try
                     {
                         byte val = 0xff;
-                        e2promManager.Read(E2PROMConstants.SET_BUZZER_EN_OFFSET, out val);
+                        e2promManager.Read(E2PROMConstants.SET_BUZZER_EN_OFFSET, ref val);
                         return val == 1;
                     }
                     catch
@@ -678,7 +678,7 @@ namespace MineRel
                     try
                     {
                         ushort val = 0xffff;
-                        e2promManager.Read(E2PROMConstants.SET_BUZZER_FREQ_OFFSET, out val);
+                        e2promManager.Read(E2PROMConstants.SET_BUZZER_FREQ_OFFSET, ref val);
                         foreach (KeyValuePair<BuzzerFrequencyLevel, int> ele in BuzzerFrequencyLevelDict)
                         {
                             if (ele.Value == val)
@@ -735,7 +735,7 @@ namespace MineRel
                         // Intermitted reads as Continuous.
                         if (_ALVERO010BuzzerPattern != BuzzerPattern.InvalidPattern)
                         {
-                            e2promManager.Read(E2PROMConstants.SET_BUZZER_PATTERN_OFFSET, out val);
+                            e2promManager.Read(E2PROMConstants.SET_BUZZER_PATTERN_OFFSET, ref val);
                             _ALVERO010BuzzerPattern = (BuzzerPattern)(val == ((byte)BuzzerPattern.Intermitted) ? BuzzerPattern.Intermitted : BuzzerPattern.Continuous);
                         }
                     }
@@ -773,8 +773,8 @@ namespace MineRel
                     {
                         ushort valON = 0;
                         ushort valOFF = 0;
-                        e2promManager.Read(E2PROMConstants.SET_BUZZER_ON_TIME_OFFSET, out valON);
-                        e2promManager.Read(E2PROMConstants.SET_BUZZER_OFF_TIME_OFFSET, out valOFF);
+                        e2promManager.Read(E2PROMConstants.SET_BUZZER_ON_TIME_OFFSET, ref valON);
+                        e2promManager.Read(E2PROMConstants.SET_BUZZER_OFF_TIME_OFFSET, ref valOFF);
                         bool bExists = false;
                         foreach (KeyValuePair<BuzzerPatternIntermittedKind, int[]> ele in BuzzerPatternDict)
                         {
@@ -835,7 +835,7 @@ namespace MineRel
                     try
                     {
                         byte time = 0xff;
-                        e2promManager.Read(E2PROMConstants.SET_BUZZER_TIME_OFFSET, out time);
+                        e2promManager.Read(E2PROMConstants.SET_BUZZER_TIME_OFFSET, ref time);
                         if (time == 0x00 || time > 0x3c)
                         {
                             time = 0x3c;
@@ -1057,7 +1057,7 @@ namespace MineRel
                     try
                     {
                         byte val_11 = 0xff;
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_CLICK_OFFSET, out val_11);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_CLICK_OFFSET, ref val_11);
                         // Valid stored range is 0x01..0x7F. Zero or anything above 0x7F is
                         // replaced by the configured default and written back.
                         if(val_11 > 0x7F || val_11 == 0x00)
@@ -1187,7 +1187,7 @@ namespace MineRel
                     {
                         GSensorMeasurementResolutionLevel ret = GSensorMeasurementResolutionLevel.normal;
                         byte val = 0xff;
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_RESOLUTION_OFFSET, out val);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_RESOLUTION_OFFSET, ref val);
                         switch (val)
                         {
                             case 0:
@@ -1358,7 +1358,7 @@ namespace MineRel
                     {
                         GSensorMeasurementFrequencyLevel ret = GSensorMeasurementFrequencyLevel.FREQUENCY_1Hz;
                         byte val = 0xff;
-                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_FREQUENCY_OFFSET, out val);
+                        e2promManager.Read(E2PROMConstants.G_SENSOR_MEASUREMENT_FREQUENCY_OFFSET, ref val);
                         switch (val)
                         {
                             case 1:
@@ -1564,7 +1564,7 @@ namespace MineRel
                     try
                     {
                         string serial = "";
-                        e2promManager.Read(E2PROMConstants.PRODUCT_SERIAL_OFFSET, E2PROMConstants.PRODUCT_SERIAL_SIZE, out serial);
+                        e2promManager.Read(E2PROMConstants.PRODUCT_SERIAL_OFFSET, E2PROMConstants.PRODUCT_SERIAL_SIZE, ref serial);
                         if (!RegManager.SerialNo.Equals(serial))
                         {
                             RegManager.SerialNo = serial;
@@ -1647,7 +1647,7 @@ namespace MineRel
                     try
                     {
                         string ret = "";
-                        e2promManager.Read(E2PROMConstants.PROGRAM_MAIN_TIMESTAMP_OFFSET, E2PROMConstants.PROGRAM_MAIN_TIMESTAMP_SIZE, out ret);
+                        e2promManager.Read(E2PROMConstants.PROGRAM_MAIN_TIMESTAMP_OFFSET, E2PROMConstants.PROGRAM_MAIN_TIMESTAMP_SIZE, ref ret);
                         return ret;
                     }
                     catch
@@ -1935,7 +1935,7 @@ namespace MineRel
                     string ret = "";
                     try
                     {
-                        e2promManager.Read(E2PROMConstants.WIFI_INFRA_SSID_OFFSET, E2PROMConstants.WIFI_INFRA_SSID_SIZE, out ret);
+                        e2promManager.Read(E2PROMConstants.WIFI_INFRA_SSID_OFFSET, E2PROMConstants.WIFI_INFRA_SSID_SIZE, ref ret);
                         return ret;
                     }
                     catch
@@ -1956,7 +1956,7 @@ namespace MineRel
                     try
                     {
                         byte ret = 0;
-                        e2promManager.Read(E2PROMConstants.WIFI_INFRA_DHCP_OFFSET, out ret);
+                        e2promManager.Read(E2PROMConstants.WIFI_INFRA_DHCP_OFFSET, ref ret);
                         return (E2PROMConstants.WIFI_INFRA_DHCP)ret;
                     }
                     catch
@@ -2002,7 +2002,7 @@ namespace MineRel
                     string ret = "";
                     try
                     {
-                        e2promManager.Read(E2PROMConstants.WIFI_P2P_SSID_OFFSET, E2PROMConstants.WIFI_P2P_SSID_SIZE, out ret);
+                        e2promManager.Read(E2PROMConstants.WIFI_P2P_SSID_OFFSET, E2PROMConstants.WIFI_P2P_SSID_SIZE, ref ret);
                         return ret;
                     }
                     catch
@@ -2022,7 +2022,7 @@ namespace MineRel
                     try
                     {
                         byte channel = 0;
-                        e2promManager.Read(E2PROMConstants.WIFI_PEER2PEER_CH_OFFSET, out channel);
+                        e2promManager.Read(E2PROMConstants.WIFI_PEER2PEER_CH_OFFSET, ref channel);
                         switch(channel)
                         {
                             case 0:
@@ -2049,7 +2049,7 @@ namespace MineRel
                     try
                     {
                         byte ret = 0;
-                        e2promManager.Read(E2PROMConstants.WIFI_PEER2PEER_DHCP_OFFSET, out ret);
+                        e2promManager.Read(E2PROMConstants.WIFI_PEER2PEER_DHCP_OFFSET, ref ret);
                         return (E2PROMConstants.WIFI_PTP_DHCP)ret;
                     }
                     catch
@@ -2211,7 +2211,7 @@ namespace MineRel
                     try
                     {
                         string ret_String = "";
-                        e2promManager.Read(E2PROMConstants.PRODUCT_MODELNUMBER_OFFSET, E2PROMConstants.PRODUCT_MODELNUMBER_SIZE, out ret_String);
+                        e2promManager.Read(E2PROMConstants.PRODUCT_MODELNUMBER_OFFSET, E2PROMConstants.PRODUCT_MODELNUMBER_SIZE, ref ret_String);
                         if (!RegManager.Model_Number.Equals(ret_String))
                         {
                             RegManager.Model_Number = ret_String;
@@ -2251,7 +2251,7 @@ namespace MineRel
                     try
                     {
                         byte val = 0xff;
-                        e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_EN_OFFSET, out val);
+                        e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_EN_OFFSET, ref val);
                         return val == 1;
                     }
                     catch
@@ -2288,7 +2288,7 @@ namespace MineRel
                     try
                     {
                         ushort val = 0xffff;
-                        e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_FREQ_OFFSET, out val);
+                        e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_FREQ_OFFSET, ref val);
                         foreach (KeyValuePair<BuzzerFrequencyLevel, int> ele in WiFi_BuzzerFrequencyLevelDict)
                         {
                             if (ele.Value == val)
@@ -2339,7 +2339,7 @@ namespace MineRel
                         byte val = 0xff;
                         if (_ALVERO010_WiFi_BuzzerPattern != BuzzerPattern.InvalidPattern)
                         {
-                            e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_PATTERN_OFFSET, out val);
+                            e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_PATTERN_OFFSET, ref val);
                             _ALVERO010_WiFi_BuzzerPattern = (BuzzerPattern)(val == ((byte)BuzzerPattern.Intermitted) ? BuzzerPattern.Intermitted : BuzzerPattern.Continuous);
                         }
                     }
@@ -2377,8 +2377,8 @@ namespace MineRel
                     {
                         ushort valON = 0;
                         ushort valOFF = 0;
-                        e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_ON_TIME_OFFSET, out valON);
-                        e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_OFF_TIME_OFFSET, out valOFF);
+                        e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_ON_TIME_OFFSET, ref valON);
+                        e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_OFF_TIME_OFFSET, ref valOFF);
                         bool bExists = false;
                         foreach (KeyValuePair<BuzzerPatternIntermittedKind, int[]> ele in WiFi_BuzzerPatternDict)
                         {
@@ -2435,7 +2435,7 @@ namespace MineRel
                     try
                     {
                         byte time = 0xff;
-                        e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_TIME_OFFSET, out time);
+                        e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_TIME_OFFSET, ref time);
                         if (time == 0x00 || time > 0x3c)
                         {
                             time = 0x3c;
@@ -2642,7 +2642,7 @@ namespace MineRel
             void e2prom_setDefaultByte(uint offset, byte value, Func<byte, bool> compr)
             {
                 byte current = 0;
-                e2promManager.Read(offset, out current);
+                e2promManager.Read(offset, ref current);
                 if (compr(current))
                 {
                     e2promManager.Write(offset, value);
@@ -2651,7 +2651,7 @@ namespace MineRel
             void e2prom_setDefaultWord(uint offset, ushort value, Func<ushort, bool> compr)
             {
                 ushort current = 0;
-                e2promManager.Read(offset, out current);
+                e2promManager.Read(offset, ref current);
                 if (compr(current))
                 {
                     e2promManager.Write(offset, value);
@@ -2675,12 +2675,12 @@ namespace MineRel
             //接続関連の情報整合性チェック。整合しない場合は、「接続先のセットが未設定の場合は、Bluetoothに設定」を適用する
             {
                 byte valNetwork = 0xff;
-                e2promManager.Read(E2PROMConstants.WIFI_NETWORK_TYPE_OFFSET, out valNetwork);
+                e2promManager.Read(E2PROMConstants.WIFI_NETWORK_TYPE_OFFSET, ref valNetwork);
                 switch ((E2PROMConstants.WIFI_NETWORK_TYPE)valNetwork)
                 {
                     case E2PROMConstants.WIFI_NETWORK_TYPE.INFRA:
                         string strInfraSSID = "";
-                        e2promManager.Read(E2PROMConstants.WIFI_INFRA_SSID_OFFSET, E2PROMConstants.WIFI_INFRA_SSID_SIZE, out strInfraSSID);
+                        e2promManager.Read(E2PROMConstants.WIFI_INFRA_SSID_OFFSET, E2PROMConstants.WIFI_INFRA_SSID_SIZE, ref strInfraSSID);
                         if (strInfraSSID.Length == 0)
                         {
                             ALVEROLogManager.WriteLogDebug("VerifyParameter;  Infra SSID is not set, disable Infra, Enable bluetooth");
@@ -2688,7 +2688,7 @@ namespace MineRel
                             e2promManager.Write(E2PROMConstants.WIFI_NETWORK_TYPE_OFFSET, (byte)E2PROMConstants.WIFI_NETWORK_TYPE.BLUETOOTH);
                         }
                         byte valInfraDHCP = 0;
-                        e2promManager.Read(E2PROMConstants.WIFI_INFRA_DHCP_OFFSET, out valInfraDHCP);
+                        e2promManager.Read(E2PROMConstants.WIFI_INFRA_DHCP_OFFSET, ref valInfraDHCP);
                         // The IP address only matters when DHCP is not AUTO. With AUTO, an unset
                         // IP is accepted.
                         if (valInfraDHCP != (byte)E2PROMConstants.WIFI_INFRA_DHCP.AUTO)
@@ -2732,7 +2732,7 @@ namespace MineRel
                             }
                         }
                         byte valP2PChannel = 0;
-                        e2promManager.Read(E2PROMConstants.WIFI_PEER2PEER_CH_OFFSET, out valP2PChannel);
+                        e2promManager.Read(E2PROMConstants.WIFI_PEER2PEER_CH_OFFSET, ref valP2PChannel);
                         switch(valP2PChannel) {
                             case 0:
                             case 0xff:
@@ -4016,7 +4016,7 @@ namespace MineRel
             ALVEROConnectManager = ALVEROConnectManager.GetALVEROConnectManager();
             if (ALVEROConnectManager.DVIGetMode() == ALVEROConnectManager.DviMode.DVI_GETMODE_INTERFACE)
             {
-                ALVEROConnectManager.DVIGetSdCardStatus(dwStatusId, out pdwStatus);
+                ALVEROConnectManager.DVIGetSdCardStatus(dwStatusId, ref pdwStatus);
                 SDCardCheckResult = pdwStatus;
             }
         }

@@ -1246,7 +1246,7 @@ namespace MineRel
 
             System.Threading.Thread.Sleep( mSec );
 
-            TaskManager.PushWindowStateQueue( ( this.ConnectedDevice == null ) ? ToolBoxModel.TOOL_BOX_STATE.Idle : ToolBoxModel.TOOL_BOX_STATE.Connected,
+            TaskManager.PushWindowStateQueue( ( this.ConnectedDevice == null ) ? ToolBoxModel.TOOL_BOX_STATE.Idle : ToolBoxModel.TOOL_BOX_STATE.Communicable,
                                              2, true );
         }
 

@@ -391,7 +391,7 @@ namespace MineRel
         /// </summary>
         public void ExecReadRTC()
         {
-            if ((this.model as ToolBoxModel).ALVERO010.State == ALVERO010Model.STATE.DISCONNECTED)
+            if ((this.model as ToolBoxModel).ALVERO010.State == ALVERO010Model.STATE.IDLE)
             {
                 this.DialogViewModel.OpenDialog("GetRTCResult_Failed");
                 return;
@@ -415,7 +415,7 @@ namespace MineRel
         /// </summary>
         public void ExecWriteRTC()
         {
-            if ((this.model as ToolBoxModel).ALVERO010.State == ALVERO010Model.STATE.DISCONNECTED)
+            if ((this.model as ToolBoxModel).ALVERO010.State == ALVERO010Model.STATE.IDLE)
             {
                 this.DialogViewModel.OpenDialog("SetRTCResult_Failed");
                 return;

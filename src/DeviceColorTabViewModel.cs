@@ -192,13 +192,13 @@ namespace MineRel
         {
             if(this.ColorComboItemSource == null)
             {
-                this.LabelManager.BindLanguageViewModel(this);
+                LabelManager.BindLanguageViewModel(this);
                 this.InitializeColorCombo();
             }
             else
             {
                 int nSelectIndex = this.SelectColorIndex;
-                this.LabelManager.BindLanguageViewModel(this);
+                LabelManager.BindLanguageViewModel(this);
                 this.InitializeColorCombo();
                 this.SelectColorIndex = nSelectIndex;
             }

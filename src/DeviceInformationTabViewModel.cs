@@ -10,6 +10,8 @@ namespace MineRel
     /// </summary>
     public class DeviceInformationTabViewModel : TabViewModelBase
     {
+        private new ALVERO010Model model => (ALVERO010Model)base.model;
+
         #region 変数定義
 
         /// <summary>ALVERO-010 S/N(Serial No)</summary>

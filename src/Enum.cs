@@ -3,7 +3,7 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Threading;
-using static MineRel.MainViewModel;
+using static MineRel.MainWindowViewModel;
 
 
 namespace MineRel

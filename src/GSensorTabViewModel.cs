@@ -13,6 +13,8 @@ namespace MineRel
     ///----------------------------------------------------------------
     public partial class GSensorTabViewModel : TabViewModelBase
     {
+        private new ALVERO010Model model => (ALVERO010Model)base.model;
+
         ///----------------------------------------------------------------
         /// <summary>
         /// GsensorWakeUpSensitiveフィルタリング状態を示す列挙型

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using MineRel.Model;
 
 namespace MineRel
 {
@@ -86,7 +85,7 @@ namespace MineRel
 
         public override void ReflectViewModelLabel()
         {
-            this.LabelManager.BindLanguageViewModel(this);
+            LabelManager.BindLanguageViewModel(this);
         }
 
         /// <summary>

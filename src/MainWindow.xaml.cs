@@ -17,6 +17,8 @@ namespace MineRel
 
     public class MainWindowViewModel : WindowViewModelBase
     {
+        private new ToolBoxModel model => (ToolBoxModel)base.model;
+
         // ***************************************************
         // Definitions
         // ***************************************************
@@ -1212,7 +1214,7 @@ namespace MineRel
         /// </summary>
         public bool TabChangeCheck()
         {
-            if (model.ALVERO010.State == ALVERO010Model.PTP_STATE.INIT)
+            if (model.ALVERO010.State == ALVERO010Model.STATE.IDLE)
             {
                 return false;
             }
@@ -1326,7 +1328,7 @@ namespace MineRel
         private void OnChanged_UpdateStatus(object s, PropertyChangedEventArgs e)
         {
             // not updated
-            if (model.ALVERO010.State == ALVERO010Model.PTP_STATE.INIT)
+            if (model.ALVERO010.State == ALVERO010Model.STATE.IDLE)
             {
                 return;
             }
@@ -1349,7 +1351,7 @@ namespace MineRel
         private void OnChanged_SDCardFormatStatus(object s, PropertyChangedEventArgs e)
         {
             // not updated
-            if (model.ALVERO010.State == ALVERO010Model.PTP_STATE.INIT)
+            if (model.ALVERO010.State == ALVERO010Model.STATE.IDLE)
             {
                 return;
             }
@@ -1781,7 +1783,7 @@ namespace MineRel
                 RebootForSave();
                 // Any connect kind other than Bluetooth selects the WIFI interface, so a kind such
                 // as USB also switches the interface to WIFI here.
-                toolBoxModel.ConnectState.ConnectInterface = (connectKind == ConnectKind.Bluetooth) ? ConnectInterface.Bluetooth : ConnectInterface.WIFI;
+                toolBoxModel.ConnectState.ConnectInterface = (connectKind == ConnectKind.Bluetooth) ? ConnectInterface.BLUETOOTH : ConnectInterface.WIFI;
                 ChangeTabSelect(TabType.Home);
                 // Blocks the calling thread for 2 s after the reboot before the success dialog
                 // opens.
@@ -1961,6 +1963,22 @@ namespace MineRel
             BuzzerTab.IsInputChanged = false;
             GSensorTab.IsInputChanged = false;
             DeviceColorTab.IsInputChanged = false;
+        }
+    }
+
+    /// <summary>
+    /// MainWindow.xaml の相互作用ロジック
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        /// <summary>
+        /// Set by App before the window exists (/d): this instance does not start.
+        /// </summary>
+        public static bool IsNeedShutdown { get; set; }
+
+        public MainWindow()
+        {
+            InitializeComponent();
         }
     }
 }

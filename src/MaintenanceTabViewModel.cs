@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using MineRel.Model;
 
 namespace MineRel
 {
@@ -114,7 +113,7 @@ namespace MineRel
 
         public override void ReflectViewModelLabel()
         {
-            this.LabelManager.BindLanguageViewModel(this);
+            LabelManager.BindLanguageViewModel(this);
         }
 
         /// <summary>
@@ -173,7 +172,7 @@ namespace MineRel
         /// </summary>
         public void OnClick_SaveE2PROMButton()
         {
-            if (((ToolBoxModel)this.model).ALVERO010.State == ALVERO_010_Wrapper.ALVERO010Wrapper_State.DISCONNECT)
+            if (((ToolBoxModel)this.model).ALVERO010.State == ALVERO010Model.STATE.IDLE)
             {
                 this.DialogViewModel.OpenDialog("SavaEEPROMBackup_Failed");
                 return;
@@ -209,7 +208,7 @@ namespace MineRel
 
                 // dlg.FileName is read after the dialog has closed, so the task gets the path the
                 // user confirmed.
-                if (((ToolBoxModel)model).ALVERO010.OutputAllEEPROMData(dlg.FileName, true) == ALVERO_010_Wrapper.ALVERO010Wrapper_Result.SUCCESS)
+                if (((ToolBoxModel)model).ALVERO010.OutputAllEEPROMData(dlg.FileName, true) == ALVERO010Model.OUTPUT_FILE_STATE.SUCCESS)
                 {
                     DialogViewModel.OpenDialog("SavaEEPROMBackup_Success", new string[] { dlg.FileName });
                 }

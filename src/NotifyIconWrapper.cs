@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using MineRel.Model;
 
 
 namespace MineRel
@@ -64,7 +63,7 @@ namespace MineRel
             // The icon is OK only when ConnectedDevice is the device type for the current
             // interface and reports IsConnect. A null or other-typed device shows the NG icon of
             // that interface. An unknown interface falls back to the USB NG icon.
-            if (sender is Model.ConnectStateModel)
+            if (sender is ConnectStateModel)
             {
 
                 if (e.PropertyName.Equals("ConnectInterface") ||
@@ -72,8 +71,8 @@ namespace MineRel
                 {
                     switch(this.ConnectStateModel.ConnectInterface)
                     {
-                        case Model.ConnectInterface.USB:
-                            if (this.ConnectStateModel.ConnectedDevice is Model.DetectedDeviceUSB)
+                        case ConnectInterface.USB:
+                            if (this.ConnectStateModel.ConnectedDevice is DetectedDeviceUSB)
                             {
                                 if (((DetectedDeviceUSB)this.ConnectStateModel.ConnectedDevice).IsConnect)
                                 {
@@ -91,9 +90,9 @@ namespace MineRel
 
                             break;
 
-                        case Model.ConnectInterface.WIFI:
+                        case ConnectInterface.WIFI:
 
-                            if (this.ConnectStateModel.ConnectedDevice is Model.DetectedDeviceWiFi)
+                            if (this.ConnectStateModel.ConnectedDevice is DetectedDeviceWiFi)
                             {
                                 if (((DetectedDeviceWiFi)this.ConnectStateModel.ConnectedDevice).IsConnect)
                                 {
@@ -110,9 +109,9 @@ namespace MineRel
                             }
                             break;
 
-                        case Model.ConnectInterface.BLUETOOTH:
+                        case ConnectInterface.BLUETOOTH:
 
-                            if (this.ConnectStateModel.ConnectedDevice is Model.DetectedDeviceBT)
+                            if (this.ConnectStateModel.ConnectedDevice is DetectedDeviceBT)
                             {
                                 if (((DetectedDeviceBT)this.ConnectStateModel.ConnectedDevice).IsConnect)
                                 {
@@ -138,13 +137,13 @@ namespace MineRel
             }
 
 
-            if (sender is Model.ConnectStateModel &&
+            if (sender is ConnectStateModel &&
                     e.PropertyName.Equals("IsEnableReboot"))
             {
                 this.toolStripMenuItem_Reboot.Enabled = this.ConnectStateModel.IsEnableReboot;
             }
 
-            if (sender is Model.ConnectStateModel &&
+            if (sender is ConnectStateModel &&
                     e.PropertyName.Equals("IsEnableExit"))
             {
                 this.toolStripMenuItem_Exit.Enabled = this.ConnectStateModel.IsEnableExit;

@@ -74,7 +74,7 @@ namespace MineRel
                 MainTaskQueue.Put(new Tuple<TaskName, object>(taskName, option));
             }
         }
-        public static void PushSyncExecTaskQueue(SyncExecTaskName taskName, Object option)
+        public static void PushSyncExecTaskQueue(SyncExecTaskName taskName, Object option = null)
         {
             if (SyncExecTaskQueue != null)
             {
@@ -85,7 +85,7 @@ namespace MineRel
         /// A higher priority locks out lower ones until an accepted request with isReset set clears
         /// the lock back to 0.
         /// </summary>
-        public static void PushWindowStateQueue(ToolBoxModel.TOOL_BOX_STATE toolbox_state, int priority, bool isReset)
+        public static void PushWindowStateQueue(ToolBoxModel.TOOL_BOX_STATE toolbox_state, int priority, bool isReset = false)
         {
             
             if (WindowStateTaskQueue != null)

@@ -288,7 +288,7 @@ namespace MineRel
                     if (value == TabType.Home)
                     {
                         /// Debug > Home [device state Home or Debug]
-                        if (this.ALVERO010.State == ALVERO010Model.STATE.HOME)
+                        if (this.ALVERO010.State == ALVERO010Model.STATE.IDLE)
                         {
                             /// Debug > Home [device state Home]
                             this._SelectedTabType = value;
@@ -637,7 +637,7 @@ namespace MineRel
                         this.ALVERO010.Disconnect(MethodBase.GetCurrentMethod().ReflectedType.FullName + "." + MethodBase.GetCurrentMethod().Name);
                     });
                 }
-                else if (this.ALVERO010.State == ALVERO010Model.STATE.DIS_CONNECTED && tabType != TabType.Home)
+                else if (this.ALVERO010.State == ALVERO010Model.STATE.IDLE && tabType != TabType.Home)
                 {
                     /// communication start
                     if (this.ALVERO010.Connect(this.ConnectState.ConnectInterface))
@@ -692,7 +692,7 @@ namespace MineRel
                 {
                     // The loader app counts as present only while the device is at HOME and not
                     // loaded here. In every other state, it is treated as absent.
-                    if (this.ALVERO010.State == ALVERO010Model.STATE.HOME)
+                    if (this.ALVERO010.State == ALVERO010Model.STATE.IDLE)
                     {
                         /// Exist Mutex is double work. At this time, enter >>Home >>Debug.
                         if (ALVEROConnectManager.IsLoaded == true)
@@ -818,7 +818,7 @@ namespace MineRel
                             /// Display changed to communicating window
                             TaskManager.PushWindowStateQueue(TOOL_BOX_STATE.TryingToCommunicate, 0, false);
 
-                            ConnectStateModel.TRY_CONNECT_STATE result = this.ConnectState.TryConnectDeviceUSB();
+                            ConnectStateModel.TRY_CONNECT_STATE result = this.ConnectState.TryConnectDeviceUSB(2);
 
                             if (result != ConnectStateModel.TRY_CONNECT_STATE.SUCCESS)
                             {
@@ -891,7 +891,7 @@ namespace MineRel
                             ALVEROLogManager.WriteLogDebug("CheckConnectDevice;  " + ConnectState.ConnectInterface.ToString() + " >> Not connected, Try connect");
                             TaskManager.PushWindowStateQueue(TOOL_BOX_STATE.TryingToCommunicate, 0, false);
 
-                            switch (this.ConnectState.TryConnectDeviceUSB())
+                            switch (this.ConnectState.TryConnectDeviceUSB(2))
                             {
                                 case ConnectStateModel.TRY_CONNECT_STATE.SUCCESS:
 
@@ -1055,7 +1055,7 @@ namespace MineRel
 
                             if (SelectedTabType == TabType.Home) wasDisconnect = false;
 
-                            switch (ConnectState.TryConnectDeviceWiFi())
+                            switch (ConnectState.TryConnectDeviceWiFi(2))
                             {
                                 case ConnectStateModel.TRY_CONNECT_STATE.SUCCESS:
                                     if (!this.IsExistOtherAppMutex)
@@ -1287,19 +1287,19 @@ namespace MineRel
         /// <summary> LanguageFile check process </summary>
         private void LanguageFileCheck()
         {
-            List<String> languageList = Models.ALVERO010.LabelManager.LanguageLabelList_Dynamic();
-            List<String> t_languageFile_LastWriteTime = Models.ALVERO010.LabelManager.LanguageFile_LastWriteTime_Dynamic();
+            List<String> languageList = LabelManager.LanguageLabelList_Dynamic();
+            List<String> t_languageFile_LastWriteTime = LabelManager.LanguageFile_LastWriteTime_Dynamic();
 
             // The first call only fills in the lists. Later calls replace both lists together when
             // either the names or the write times differ.
             if (LanguageNameLabel == null)
             {
-                LanguageNameLabel = Models.ALVERO010.LabelManager.LanguageLabelList_Dynamic();
+                LanguageNameLabel = LabelManager.LanguageLabelList_Dynamic();
             }
 
             if (LanguageFile_LastWriteTime == null)
             {
-                LanguageFile_LastWriteTime = Models.ALVERO010.LabelManager.LanguageFile_LastWriteTime_Dynamic();
+                LanguageFile_LastWriteTime = LabelManager.LanguageFile_LastWriteTime_Dynamic();
             }
             else
             {
@@ -1396,7 +1396,7 @@ namespace MineRel
             try
             {
                 /// avoid communication conflicts
-                TaskManager.PushToolBoxQueue(Models.ALVERO010.TaskName.SET_SKIPFLG_CHECK, true);
+                TaskManager.PushToolBoxQueue(TaskName.SET_SKIPFLG_CHECK, true);
 
                 // This waits for any check already in progress to finish: 100 polls of 100 ms,
                 // about 10 seconds in all, before giving up.
@@ -1491,7 +1491,7 @@ namespace MineRel
             finally
             {
                 /// avoid communication conflicts
-                TaskManager.PushToolBoxQueue(Models.ALVERO010.TaskName.SET_SKIPFLG_CHECK, false);
+                TaskManager.PushToolBoxQueue(TaskName.SET_SKIPFLG_CHECK, false);
             }
         }
 

@@ -7,6 +7,8 @@ namespace MineRel
 {
     public class UpdateStateTabViewModel : TabViewModelBase
     {
+        private new ALVERO010Model model => (ALVERO010Model)base.model;
+
         private UpdateStatusModel UpdateStatusModel { get; set; }
 
         public DialogViewModel DialogViewModel { get; set; }

@@ -27,7 +27,7 @@ namespace MineRel
 
             // Loads the stored password into the PasswordBox, because its Password property cannot
             // be bound in WPF.
-            this.FindName<PasswordBox>("OtherNetworkInputPW").Password = ViewModel.Password;
+            (this.FindName("OtherNetworkInputPW") as PasswordBox).Password = ViewModel.Password;
 
 			// Both handlers push view model password changes back into the PasswordBoxes, since
 			// those cannot be bound.
@@ -73,7 +73,7 @@ namespace MineRel
             // not copied.
             if (!ViewModel.IsShowPassword)
             {
-                ViewModel.Password = this.FindName<PasswordBox>("OtherNetworkInputPW").Password;
+                ViewModel.Password = (this.FindName("OtherNetworkInputPW") as PasswordBox).Password;
             }
         }
 
@@ -81,7 +81,7 @@ namespace MineRel
         {
             if (!ViewModel.IsShowPassword)
             {
-                ViewModel.OtherNetworkEnterpriseInputPassword = this.FindName<PasswordBox>("OtherNetworkEnterpriseInputPW").Password;
+                ViewModel.OtherNetworkEnterpriseInputPassword = (this.FindName("OtherNetworkEnterpriseInputPW") as PasswordBox).Password;
             }
         }
 
@@ -95,9 +95,9 @@ namespace MineRel
 		{
             // The inequality check keeps the write from firing PasswordChanged again and looping
             // back into the view model.
-            if (e.PropertyName.Equals("Password") && this.FindName<PasswordBox>("OtherNetworkInputPW").Password != ViewModel.Password)
+            if (e.PropertyName.Equals("Password") && (this.FindName("OtherNetworkInputPW") as PasswordBox).Password != ViewModel.Password)
 			{
-				this.FindName<PasswordBox>("OtherNetworkInputPW").Password = ViewModel.Password;
+				(this.FindName("OtherNetworkInputPW") as PasswordBox).Password = ViewModel.Password;
 			}
 		}
 
@@ -111,9 +111,9 @@ namespace MineRel
 		{
 			// Same guard as for Password: it writes only when the value differs, so the two sides
 			// do not echo.
-			if (e.PropertyName.Equals("OtherNetworkEnterpriseInputPassword") && this.FindName<PasswordBox>("OtherNetworkEnterpriseInputPW").Password != ViewModel.OtherNetworkEnterpriseInputPassword)
+			if (e.PropertyName.Equals("OtherNetworkEnterpriseInputPassword") && (this.FindName("OtherNetworkEnterpriseInputPW") as PasswordBox).Password != ViewModel.OtherNetworkEnterpriseInputPassword)
 			{
-                this.FindName<PasswordBox>("OtherNetworkEnterpriseInputPW").Password = ViewModel.OtherNetworkEnterpriseInputPassword;
+                (this.FindName("OtherNetworkEnterpriseInputPW") as PasswordBox).Password = ViewModel.OtherNetworkEnterpriseInputPassword;
 			}
 		}
 	}

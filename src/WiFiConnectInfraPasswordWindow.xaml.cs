@@ -21,7 +21,7 @@ namespace MineRel
             this.DataContext = viewModel;
 
             // PasswordBox.Password cannot be bound, so the initial value is copied by hand.
-            this.FindName<PasswordBox>("AccessPointAuthInputPW").Password = ViewModel.Password;
+            (this.FindName("AccessPointAuthInputPW") as PasswordBox).Password = ViewModel.Password;
 
             // Keeps the PasswordBox in step when the view model changes Password, for example from
             // the shown text field.
@@ -60,7 +60,7 @@ namespace MineRel
             // its value from elsewhere.
             if (!ViewModel.IsShowPassword)
             {
-                ViewModel.Password = this.FindName<PasswordBox>("AccessPointAuthInputPW").Password;
+                ViewModel.Password = (this.FindName("AccessPointAuthInputPW") as PasswordBox).Password;
             }
         }
 
@@ -74,9 +74,9 @@ namespace MineRel
         {
             // Writes only on a real difference, so setting Password does not raise PasswordChanged
             // in a loop.
-            if (e.PropertyName.Equals("Password") && this.FindName<PasswordBox>("AccessPointAuthInputPW").Password != ViewModel.Password)
+            if (e.PropertyName.Equals("Password") && (this.FindName("AccessPointAuthInputPW") as PasswordBox).Password != ViewModel.Password)
             {
-                this.FindName<PasswordBox>("AccessPointAuthInputPW").Password = ViewModel.Password;
+                (this.FindName("AccessPointAuthInputPW") as PasswordBox).Password = ViewModel.Password;
             }
         }
         #endregion

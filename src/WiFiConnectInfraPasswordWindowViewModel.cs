@@ -217,8 +217,8 @@ namespace MineRel
             ((WiFiInfraModel)this.model).SettingSSID  = StateLabelAuthSSID;
             ((WiFiInfraModel)this.model).SettingChannel = StateLabelAuthChannel;
             ((WiFiInfraModel)this.model).Password = Password;
-            ((WiFiInfraModel)this.model).Authentication = E2PROMConstants.WIFI_INFRA_AUTHENTICATION.WPA_WPA2PERSONAL;
-            ((WiFiInfraModel)this.model).AutoIP = E2PROMConstants.WIFI_INFRA_DHCP.AUTO;
+            ((WiFiInfraModel)this.model).Authentication = (byte)E2PROMConstants.WIFI_INFRA_AUTH.WPA_WPA2;
+            ((WiFiInfraModel)this.model).AutoIP = (byte)E2PROMConstants.WIFI_INFRA_DHCP.AUTO;
             /// インフラ履歴に入れる
             ((WiFiInfraModel)this.model).SetInfraHistory();
             /// 出力
