@@ -13,6 +13,9 @@ namespace MineRel
     using System.Windows.Controls;
     using System.Windows.Media;
     using System.Windows.Threading;
+    using System.Windows.Interop;
+    using System.Threading;
+    using System.Threading.Tasks;
     using Microsoft.Win32;
 
     public class MainWindowViewModel : WindowViewModelBase
@@ -1976,9 +1979,127 @@ namespace MineRel
         /// </summary>
         public static bool IsNeedShutdown { get; set; }
 
+        private const int WM_DEVICECHANGE = 0x0219;
+
+        private const string OWN_EVENTHANDLE_STR = "ALVERO010_Toolbox";
+
+        private readonly MainWindowViewModel viewModel;
+
+        private readonly NotifyIconWrapper notifyIcon;
+
+        private EventWaitHandle ownEventHandle;
+
+        private bool isExiting;
+
+        /// <summary>
+        /// Creates the model, the view models and the tray icon, and starts the background tasks.
+        /// </summary>
         public MainWindow()
         {
             InitializeComponent();
+            if (IsNeedShutdown)
+            {
+                return;
+            }
+
+            RegManager.Initialize();
+            ToolBoxModel toolBoxModel = new ToolBoxModel();
+            DialogViewModel dialogViewModel = new DialogViewModel(new DialogModel(), LabelManager.GetLabel("ToolBoxWindowTitle"), this);
+            viewModel = new MainWindowViewModel(toolBoxModel, dialogViewModel);
+            DataContext = viewModel;
+
+            notifyIcon = new NotifyIconWrapper(toolBoxModel.ConnectState);
+            notifyIcon.toolStripMenuItem_Reboot.Click += (s, e) => viewModel.CallContextRestart();
+            notifyIcon.toolStripMenuItem_About.Click += (s, e) => dialogViewModel.OpenDialog("AboutVersion", new string[] { toolBoxModel.ToolBoxVersion });
+            notifyIcon.toolStripMenuItem_Exit.Click += (s, e) => Exit();
+            notifyIcon.NotifyIcon.DoubleClick += (s, e) => viewModel.NormalizeWindow();
+
+            toolBoxModel.ShowForeground = () => Dispatcher.Invoke(() =>
+            {
+                viewModel.NormalizeWindow();
+                Activate();
+            });
+
+            // "/d" of another instance sets this event: exit as the tray's Exit does.
+            ownEventHandle = new EventWaitHandle(false, EventResetMode.AutoReset, OWN_EVENTHANDLE_STR);
+            ThreadPool.RegisterWaitForSingleObject(ownEventHandle, (state, timedOut) => Dispatcher.BeginInvoke(new Action(Exit)), null, Timeout.Infinite, true);
+
+            viewModel.StartToolBoxModel();
+            if (App.IsMinimizeWindow)
+            {
+                viewModel.TryMinimizeWindow();
+            }
+        }
+
+        protected override void OnSourceInitialized(EventArgs e)
+        {
+            base.OnSourceInitialized(e);
+            HwndSource.FromHwnd(new WindowInteropHelper(this).Handle).AddHook(WndProc);
+        }
+
+        /// <summary>
+        /// A USB device came or went: the next USB check queries WMI again.
+        /// </summary>
+        private IntPtr WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            if (msg == WM_DEVICECHANGE)
+            {
+                USBManager.CheckALVERO_010();
+            }
+            return IntPtr.Zero;
+        }
+
+        /// <summary>
+        /// Stops the background tasks off the UI thread (they marshal to it while they end), then
+        /// closes the window and the application.
+        /// </summary>
+        private void Exit()
+        {
+            if (isExiting || viewModel == null)
+            {
+                return;
+            }
+            isExiting = true;
+            Task.Run(() => viewModel.Shutdown()).ContinueWith(t => Dispatcher.Invoke(() =>
+            {
+                notifyIcon.Dispose();
+                ownEventHandle.Dispose();
+                Close();
+                Application.Current.Shutdown();
+            }));
+        }
+
+        private void Window_Closing(object sender, CancelEventArgs e)
+        {
+            if (isExiting || viewModel == null)
+            {
+                return;
+            }
+            e.Cancel = true;
+            viewModel.IsWindowClosingButtonPressed = true;
+            viewModel.TryMinimizeWindow();
+        }
+
+        private void Window_StateChanged(object sender, EventArgs e)
+        {
+            viewModel?.OnChangedMainWindowState(WindowState);
+        }
+
+        /// <summary>
+        /// A click on a tab header goes through the view model, which asks about unsaved edits.
+        /// </summary>
+        private void TabItem_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            TabItem tab = sender as TabItem;
+            if (tab == null || tab.IsSelected)
+            {
+                return;
+            }
+            e.Handled = true;
+            if (viewModel.IsEnableTabSelect)
+            {
+                viewModel.TryChangeTab(tab);
+            }
         }
     }
 }
