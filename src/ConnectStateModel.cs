@@ -1216,6 +1216,7 @@ namespace MineRel
         {
             TaskManager.PushWindowStateQueue( ToolBoxModel.TOOL_BOX_STATE.Detecting,
                                              2, false );
+            this.IsDetecting = true;
 
             foreach (DetectedDeviceBase devices in this.DetectedDeviceList)
             {
@@ -1245,6 +1246,7 @@ namespace MineRel
             }
 
             System.Threading.Thread.Sleep( mSec );
+            this.IsDetecting = false;
 
             TaskManager.PushWindowStateQueue( ( this.ConnectedDevice == null ) ? ToolBoxModel.TOOL_BOX_STATE.Idle : ToolBoxModel.TOOL_BOX_STATE.Communicable,
                                              2, true );

@@ -215,7 +215,7 @@ namespace MineRel
         /// <summary>
         /// DSTを検索中の表示可視
         /// </summary>
-        public bool HomeLabelSubDecieDetecting { get; set; }
+        public bool HomeLabelSubDecieDetecting { get { return ((ConnectStateModel)model).IsDetecting; } }
 
         /// <summary>
         /// 非接続DSTリストの可視
@@ -277,18 +277,16 @@ namespace MineRel
             // find an empty table and are ignored.
             ReflectViewModelLabel();    //Object->Label
 
-            OnPropertyChanged("IsVisibleWiFiPower");
-
             // Keys are model property names; both DetectedDeviceList and IsVisibleWiFiPower
-            // rebuild the sub list because each sub item captures the Wi-Fi power flag when
-            // created.
+            // rebuild the sub list, and IsVisibleWiFiPower the main device too, because each
+            // device view model captures the Wi-Fi power flag when created.
             ModelEventHandlerTbl = new Dictionary<string, PropertyChangedEventHandler>()
             {
                 { "ConnectedDevice",OnChanged_ConnectedDevice },
                 { "IsDetecting",OnChanged_IsDetecting },
                 { "ConnectInterface",OnChanged_ConnectInterface },
                 { "DetectedDeviceList",OnChanged_DetectedDeviceList },
-                { "IsVisibleWiFiPower",OnChanged_DetectedDeviceList },
+                { "IsVisibleWiFiPower",(s, e) => { OnChanged_ConnectedDevice(s, e); OnChanged_DetectedDeviceList(s, e); } },
                 { "IsAutoConnectedWiFi_Start",OnChanged_AutoConnectedWiFi_Start },
                 { "IsAutoConnectedWiFi_Success",OnChanged_AutoConnectedWiFi_Success },
                 { "IsVer_comb_jud_Visible",OnChanged_IsVer_comb_jud_Visible },
@@ -303,6 +301,7 @@ namespace MineRel
         private void OnChanged_IsDetecting(object s, PropertyChangedEventArgs e)
         {
             OnPropertyChanged("HomeLabelVisibleSubDeviceDetecting");
+            OnPropertyChanged("HomeLabelSubDecieDetecting");
         }
         private void OnChanged_ConnectInterface(object s, PropertyChangedEventArgs e)
         {

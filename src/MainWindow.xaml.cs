@@ -2069,6 +2069,30 @@ namespace MineRel
             }));
         }
 
+        private void ReleaseDevice_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.OnClick_ReleaseDevice();
+        }
+
+        private void CancelDevice_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.OnClick_CancelDevice();
+        }
+
+        /// <summary>
+        /// Detects again on the chosen interface, as choosing the interface does.
+        /// </summary>
+        private void Retry_Click(object sender, RoutedEventArgs e)
+        {
+            TaskManager.PushToolBoxQueue(TaskName.DETECT_DEVICES, null);
+        }
+
+        private void SelectDevice_Click(object sender, RoutedEventArgs e)
+        {
+            SubDetectedDeviceViewModel device = (SubDetectedDeviceViewModel)((FrameworkElement)sender).DataContext;
+            viewModel.HomeTab.SetSubToMain(device.GetDeviceModel());
+        }
+
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             if (isExiting || viewModel == null)

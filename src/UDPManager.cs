@@ -116,10 +116,10 @@ namespace MineRel
                 {
                     int currentTime = System.Environment.TickCount;
                     // Remaining wait budget, e.g. 2000 ms timeout after 1500 ms elapsed leaves 500
-                    // ms. Once overdue it becomes 100 ms rather than 0 or negative, because a zero
+                    // ms. Once used up it becomes 100 ms rather than 0 or negative, because a zero
                     // ReceiveTimeout means wait forever.
                     int time = detect_timeout - (currentTime - startTime);
-                    if (time < 0)
+                    if (time <= 0)
                         time = 100;
                     udpClient.Client.ReceiveTimeout = time;
 
@@ -166,10 +166,10 @@ namespace MineRel
                 while (!Terminate)
                 {
                     int currentTime = Environment.TickCount;
-                    // Same budget rule as StartWatcher: overdue time is clamped to 100 ms so
+                    // Same budget rule as StartWatcher: a used-up budget is clamped to 100 ms so
                     // Receive never gets 0, which would block indefinitely.
                     int time = timeout - (currentTime - startTime);
-                    if (time < 0)
+                    if (time <= 0)
                         time = 100;
                     udpClient.Client.ReceiveTimeout = time;
 
