@@ -436,6 +436,7 @@ namespace MineRel
                 { "IsSetConnectWiFiPTP", OnChanged_IsSetConnectWiFiPTP },
                 { "IsSetConnectBluetooth", OnChanged_IsSetConnectBluetooth },
                 { "ALVERO010UsbMode", OnChanged_IsEnableSetupWiFiInfra },
+                { "IsEnableChangeWiFiPTPSetting", (sender, e) => OnPropertyChanged(nameof(IsEnableChangeWiFiPTPSetting)) },
             };
             
             // This must run after both tables are built, because label binding and the region

@@ -2093,6 +2093,32 @@ namespace MineRel
             viewModel.HomeTab.SetSubToMain(device.GetDeviceModel());
         }
 
+        private void WiFiInfraSetting_Click(object sender, RoutedEventArgs e)
+        {
+            new WiFiConnectInfraListWindow(viewModel.CreateWifiConnectInfraListWindowViewModel()) { Owner = this }.ShowDialog();
+        }
+
+        /// <summary>
+        /// The full peer-to-peer setting window where the Debug tab allows changing it, else the
+        /// plain one.
+        /// </summary>
+        private void WiFiPTPSetting_Click(object sender, RoutedEventArgs e)
+        {
+            if (viewModel.CommunicationTab.IsEnableChangeWiFiPTPSetting)
+            {
+                new WiFiConnectPTPSettingWindow(viewModel.CreateWiFiConnectPTPSettingWindowViewModel()) { Owner = this }.ShowDialog();
+            }
+            else
+            {
+                new WiFiConnectPTPWindow(viewModel.CreateWiFiConnectPTPWindowViewModel()) { Owner = this }.ShowDialog();
+            }
+        }
+
+        private void SaveSetting_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.Exec_SaveSetting();
+        }
+
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             if (isExiting || viewModel == null)

@@ -60,7 +60,6 @@ namespace MineRel
             {
                 TextBox tbPw = this.FindName("AccessPointEnterpriseAuthInputPWUnCovered") as TextBox;
                 ViewModel.EnterpriseInputPassword = tbPw.Text + "\x0";
-                ViewModel.EnterpriseInputPassword = "";
             }
             else
             {
