@@ -644,6 +644,8 @@ namespace MineRel
                 {"GsensorLabelSaveFileNameRule",s => { GsensorLabelSaveFileNameRule = s;}},
                 {"GsensorSelectFilePathALVERO010",s => { GsensorSelectFilePathALVERO010 = s;}},
                 {"GsensorInifileDisplayFileNameNoFile",s => { GsensorInifileDisplayFileNameNoFile = s;}},
+                {"InifileSelectDialogAllFiles",s => { InifileSelectDialogAllFiles = s;}},
+                {"InifileSelectDialogTitle",s => { InifileSelectDialogTitle = s;}},
 
         };
 

@@ -225,6 +225,8 @@ namespace MineRel
 
             {"GsensorSelectFilePathALVERO010",                         "TextBlock"},
             {"GsensorInifileDisplayFileNameNoFile",                 "TextBlock"},
+            {"InifileSelectDialogAllFiles",                         "TextBlock"},
+            {"InifileSelectDialogTitle",                            "WidnowTitle"},
 
             {"SDCardTabName",       "TabItem"},
             {"SDCardFormat",        "Button"},

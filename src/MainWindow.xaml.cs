@@ -2119,6 +2119,55 @@ namespace MineRel
             viewModel.Exec_SaveSetting();
         }
 
+        private void BuzzerTest_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.BuzzerTab.OnClickBuzzerTest();
+        }
+
+        private void WiFiBuzzerTest_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.BuzzerTab.OnClick_WiFi_BuzzerTest();
+        }
+
+        private void InifileSelect_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.GSensorTab.OnClick_InifileSelectButton();
+        }
+
+        private void InifileSave_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.GSensorTab.OnClick_InifileSaveButton();
+        }
+
+        private void GSensorReflect_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.OnClick_GSensorReflectButton();
+        }
+
+        private void GSensorCancel_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.GsensorButtonSaveSettingCancel();
+        }
+
+        /// <summary>
+        /// The test window, unless the unit could not start the test (no +B power).
+        /// </summary>
+        private void GSensorTest_Click(object sender, RoutedEventArgs e)
+        {
+            GSensorWindow window = new GSensorWindow(viewModel.CreateGSensorTestWindowViewModel()) { Owner = this };
+            if (window.GetErr())
+            {
+                viewModel.DialogViewModel.OpenDialog("GSensorVBATWarning");
+                return;
+            }
+            window.ShowDialog();
+        }
+
+        private void SDCardFormat_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.SDCardFormatStart();
+        }
+
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             if (isExiting || viewModel == null)
