@@ -65,9 +65,9 @@ namespace MineRel
             }
             set
             {
-                // The equality guard stops a repeated assignment of the same value from re-running
-                // the file selection or the file-info refresh.
-                if (value != this._IsEnableDowngradeCheckBoxIsChecked)
+                // A repeated false is ignored; a repeated true runs again, so ForceUpdateCheck
+                // re-applies the forced files to the UpdateStatusModel of a new connection.
+                if (value != this._IsEnableDowngradeCheckBoxIsChecked || value)
                 {
                     // The backing field must be set before OnChanged_SlectFirmVersion runs,
                     // because that method returns early while the checkbox reads as unchecked.
@@ -108,6 +108,11 @@ namespace MineRel
             set { (this.model as ToolBoxModel).ALVERO010.IsEnableChangeWiFiPTPSetting = value; OnPropertyChanged("IsEnableWiFiPTPSettingCheckBoxIsChecked"); }
         }
 
+        public bool IsEnableDetailedUpdateCheckBoxIsChecked
+        {
+            get { return (this.model as ToolBoxModel).ALVERO010.IsEnableDetailedUpdate; }
+            set { (this.model as ToolBoxModel).ALVERO010.IsEnableDetailedUpdate = value; OnPropertyChanged("IsEnableDetailedUpdateCheckBoxIsChecked"); }
+        }
         public bool IsVisibleWiFiPowerIsChecked
         {
             get { return (this.model as ToolBoxModel).ConnectState.IsVisibleWiFiPower; }

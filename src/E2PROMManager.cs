@@ -372,9 +372,8 @@ namespace MineRel
                     {
                         byte[] cloneTmp = new byte[page.ClonePage.Size];
                         page.ClonePage.Read(page.ClonePage.Offset, page.ClonePage.Size, cloneTmp);
-                        // The clone data is placed at the page offset plus the clone's offset, not
-                        // at the clone's own offset.
-                        Array.Copy(cloneTmp, 0, buffer, page.Offset + page.ClonePage.Offset, page.ClonePage.Size);
+                        // The clone data is placed at the clone's own offset.
+                        Array.Copy(cloneTmp, 0, buffer, page.ClonePage.Offset, page.ClonePage.Size);
                     }
                 }
             }

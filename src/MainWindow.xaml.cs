@@ -2168,6 +2168,72 @@ namespace MineRel
             viewModel.SDCardFormatStart();
         }
 
+        private void SelectFirmVersion_Changed(object sender, SelectionChangedEventArgs e)
+        {
+            viewModel.DebugModeTab.OnChanged_SlectFirmVersion();
+        }
+
+        private void DebugWriteBack_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.DebugModeTab.OnClick_WriteEEPROMButton();
+        }
+
+        private void ReadRTC_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.DebugModeTab.ExecReadRTC();
+        }
+
+        private void WriteRTC_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.DebugModeTab.ExecWriteRTC();
+        }
+
+        private void WriteEEPROM_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.DebugModeTab.ExecWriteEEPROM();
+        }
+
+        private void CreateVersionCombinationXml_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.CreateEncryptedXmlFile();
+        }
+
+        private void DebugReboot_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.DebugReboot();
+        }
+
+        private void CloseDebugTab_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.CloseDebugTab();
+        }
+
+        private void SaveErrorReport_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.Exec_SavaErrorReport();
+        }
+
+        private void SaveE2PROM_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.MaintenanceTab.OnClick_SaveE2PROMButton();
+        }
+
+        private void InitializeE2PROM_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.MaintenanceTab.OnClick_InitializeE2PROMButton();
+        }
+
+        /// <summary>
+        /// Ctrl+Shift+D shows the Debug tab, which nothing else opens.
+        /// </summary>
+        private void Window_PreviewKeyDown(object sender, KeyEventArgs e)
+        {
+            if (e.Key == Key.D && Keyboard.Modifiers == (ModifierKeys.Control | ModifierKeys.Shift))
+            {
+                viewModel.TabDebugVisible = true;
+            }
+        }
+
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             if (isExiting || viewModel == null)
