@@ -2234,6 +2234,16 @@ namespace MineRel
             }
         }
 
+        private void UpdateStart_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.UpdateStateTab.UpdateStart();
+        }
+
+        private void SoftwareVersion_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.UpdateStateTab.OnclickSoftwareVersion();
+        }
+
         private void Window_Closing(object sender, CancelEventArgs e)
         {
             if (isExiting || viewModel == null)

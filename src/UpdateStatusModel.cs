@@ -550,14 +550,14 @@ namespace MineRel
                 UInt32 ret;
                 int restSize = file.DataSize;
                 int offSet = 0;
-                // Each pass sends one SEND_DATA_SIZE block and counts one progress step. This
-                // matches the ceiling division that RefleshUpdateFileInfo uses for the progress
-                // total.
+                // Each pass sends one SEND_DATA_SIZE block (the last one may be short) and counts
+                // one progress step. This matches the ceiling division that RefleshUpdateFileInfo
+                // uses for the progress total.
                 while (restSize > 0)
                 {
                     this.ALVEROConnectManager.DVIDownLoadSendData(file.TopAddress, file.FileData, offSet);
                     offSet += UpdateStatusModel.SEND_DATA_SIZE;
-                    restSize -= UpdateStatusModel.SEND_DATA_SIZE;
+                    restSize -= Math.Min(restSize, UpdateStatusModel.SEND_DATA_SIZE);
 
                     this.ProgressCount++;
                 }
@@ -586,10 +586,9 @@ namespace MineRel
                     i++;
                 } while (ret == UInt32.MaxValue);
                 i = 0;
-                // restSize is never increased above, so after the send loop it is zero or
-                // negative. When the data size is not a multiple of SEND_DATA_SIZE it stays below
-                // zero, this loop only waits, and after JUMP_TO_BOOT_WAIT_COUNT + 1 sleeps it
-                // reports failure. Example: 5000 bytes leaves restSize = 5000 - 8192 = -3192.
+                // The send loop takes off at most the bytes left, so restSize ends at zero. This
+                // loop then waits only while the finish result is not 0, and after
+                // JUMP_TO_BOOT_WAIT_COUNT + 1 sleeps it reports failure.
                 while ((restSize != 0) || (ret != 0))
                 {
                     if (UpdateStatusModel.JUMP_TO_BOOT_WAIT_COUNT < i)
