@@ -2027,7 +2027,8 @@ namespace MineRel
             viewModel.StartToolBoxModel();
             if (App.IsMinimizeWindow)
             {
-                viewModel.TryMinimizeWindow();
+                // After the first Show, which would make the window visible again.
+                Loaded += (s, e) => viewModel.TryMinimizeWindow();
             }
         }
 
