@@ -2155,13 +2155,13 @@ namespace MineRel
         /// </summary>
         private void GSensorTest_Click(object sender, RoutedEventArgs e)
         {
-            GSensorWindow window = new GSensorWindow(viewModel.CreateGSensorTestWindowViewModel()) { Owner = this };
-            if (window.GetErr())
+            GSensorTestWindowViewModel testViewModel = viewModel.CreateGSensorTestWindowViewModel();
+            if (testViewModel.GSensorModel.GetErrorFlg())
             {
                 viewModel.DialogViewModel.OpenDialog("GSensorVBATWarning");
                 return;
             }
-            window.ShowDialog();
+            new GSensorWindow(testViewModel) { Owner = this }.ShowDialog();
         }
 
         private void SDCardFormat_Click(object sender, RoutedEventArgs e)
