@@ -157,7 +157,8 @@ namespace MineRel
         /// Maps between the combo box index and the model's language name. The getter scans the
         /// whole list, so if a name appears under several keys, the last match wins. If no name
         /// matches, it returns 0. Setting -1, which the combo box sends when it has no selection,
-        /// falls back to the Language_default setting in the app config.
+        /// falls back to the Language_default setting in the app config. Every choice then reloads the
+        /// labels, as a changed language file does.
         /// </summary>
         public int LanguageComboBoxSelectedIndex
         {
@@ -184,6 +185,7 @@ namespace MineRel
                 {
                     model.LanguageName = LabelManager.LanguageNameList_Dynamic()[value];
                 }
+                OnChanged_LanguageFile_LastWriteTime(this, null);
             }
         }
 
@@ -2009,7 +2011,7 @@ namespace MineRel
             DataContext = viewModel;
 
             notifyIcon = new NotifyIconWrapper(toolBoxModel.ConnectState);
-            notifyIcon.toolStripMenuItem_Reboot.Click += (s, e) => viewModel.CallContextRestart();
+            notifyIcon.toolStripMenuItem_Reboot.Click += (s, e) => Task.Run(() => viewModel.CallContextRestart());
             notifyIcon.toolStripMenuItem_About.Click += (s, e) => dialogViewModel.OpenDialog("AboutVersion", new string[] { toolBoxModel.ToolBoxVersion });
             notifyIcon.toolStripMenuItem_Exit.Click += (s, e) => Exit();
             notifyIcon.NotifyIcon.DoubleClick += (s, e) => viewModel.NormalizeWindow();
