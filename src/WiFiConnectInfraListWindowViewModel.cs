@@ -173,6 +173,7 @@ namespace MineRel
             {
                 WiFiAccessPointItemViewModel scanCHName = new WiFiAccessPointItemViewModel(obj);
                 scanCHName.ScanFrequencyHigh_Visible = WiFiInfraModel.ALVERO010Model.IsWiFi5GSupport;
+                scanCHName.ScanFrequencyLow_Visible = true;
                 if ((WiFiInfraModel.ALVERO010Model.ALVERO010WiFiRegionKind == WiFiRegionKind.NORTH_AMERICA) 
                     && ((scanCHName.ScanCHLow == "12")|| (scanCHName.ScanCHLow == "13")))
                 {

@@ -89,8 +89,8 @@ namespace MineRel
         }
 
         /// <summary>
-        /// Only the PasswordBox raises this event; edits made in WiFiPTP_TextBox reach Password
-        /// only through CheckBox_Click copying the text back.
+        /// Both the PasswordBox and WiFiPTP_TextBox raise this, so edits in either box reach
+        /// Password, and through it the OK button state.
         /// </summary>
         private void WiFiPTP_PasswordBox_PasswordChanged(object sender, RoutedEventArgs e)
         {

@@ -186,8 +186,7 @@ namespace MineRel
             /// パスワード情報をいた時は、EditプロパティとIsEnableプロパティを実装して、パスワード入力禁止
             get
             {
-                // Reading the password also recomputes the OK button state, so the button is only
-                // correct once the view has read this property.
+                // Reading the password also recomputes the OK button state, as setting it does.
                 IsEnableOKButton = Password_Check(((WiFiPTPModel)model).Password);
 
                 // The value is not cached here; every read goes to the model.
@@ -196,6 +195,7 @@ namespace MineRel
             set
             {
                 ((WiFiPTPModel)model).Password = value;
+                IsEnableOKButton = Password_Check(value);
 
                 OnPropertyChanged("Password");
             }
