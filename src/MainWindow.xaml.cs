@@ -157,8 +157,8 @@ namespace MineRel
         /// Maps between the combo box index and the model's language name. The getter scans the
         /// whole list, so if a name appears under several keys, the last match wins. If no name
         /// matches, it returns 0. Setting -1, which the combo box sends when it has no selection,
-        /// falls back to the Language_default setting in the app config. Every choice then reloads the
-        /// labels, as a changed language file does.
+        /// falls back to the Language_default setting in the app config. A choice that changes the
+        /// name reloads the labels, as a changed language file does.
         /// </summary>
         public int LanguageComboBoxSelectedIndex
         {
@@ -176,6 +176,7 @@ namespace MineRel
             }
             set
             {
+                string languageName = model.LanguageName;
                 if (value == -1)
                 {
                     string defaultlanguageName = ConfigurationManager.AppSettings["Language_default"];
@@ -185,7 +186,10 @@ namespace MineRel
                 {
                     model.LanguageName = LabelManager.LanguageNameList_Dynamic()[value];
                 }
-                OnChanged_LanguageFile_LastWriteTime(this, null);
+                if (model.LanguageName != languageName)
+                {
+                    OnChanged_LanguageFile_LastWriteTime(this, null);
+                }
             }
         }
 
