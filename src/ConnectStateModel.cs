@@ -483,6 +483,12 @@ namespace MineRel
                     }
                 }
             }
+            else
+            {
+                // The earlier CheckConnect outlasted the wait; the skip flag is still cleared so
+                // checks resume.
+                TaskManager.PushToolBoxQueue( TaskName.SET_SKIPFLG_CHECK, false );
+            }
             return ret;
         }
 
@@ -1038,8 +1044,9 @@ namespace MineRel
                     this.IsNeedUpdate = false;
                 }
             }
-            catch
+            catch (Exception e)
             {
+                ALVEROLogManager.WriteLogError( $"LoadConnectedDeviceInfo;  {e}" );
             }
             finally
             {
@@ -1358,11 +1365,9 @@ namespace MineRel
             try
             {
                 FirmwareVersion = this.UDPManager.BasicInformationReadOut( ipaddress );
-                // The reply must be longer than the 7-byte header before the four bytes after it
-                // are copied. A reply of 8 to 10 bytes passes this test but has fewer than 4 bytes
-                // past the header, so Array.Copy throws, the catch logs it, and an empty array is
-                // returned with isResReceived already set to true.
-                if ( SOCKET_RESPONSE_FIRST_PART < FirmwareVersion.Length )
+                // The reply must hold the four bytes after the 7-byte header before they are
+                // copied. A shorter reply counts as received with an empty version.
+                if ( SOCKET_RESPONSE_FIRST_PART + 4 <= FirmwareVersion.Length )
                 {
                     isResReceived = true;
                     Array.Resize ( ref getFirmwareVersion,
@@ -1371,7 +1376,7 @@ namespace MineRel
                                                                   0, 4 );
                 }
                 else if ( FirmwareVersion.Length != 0 &&
-                            FirmwareVersion.Length <= SOCKET_RESPONSE_FIRST_PART )
+                            FirmwareVersion.Length < SOCKET_RESPONSE_FIRST_PART + 4 )
                 {
                     isResReceived = true;
                 }

@@ -4,7 +4,7 @@ namespace MineRel
     class DetectedDeviceBT : DetectedDeviceBase
     {
         /// <summary>
-        /// Starts empty so the model constructor, which assigns no port, leaves GetHashCode a
+        /// Starts empty so the model constructor, which assigns no port, leaves COMport a
         /// non-null value.
         /// </summary>
         private string _COMport = "";
@@ -42,11 +42,11 @@ namespace MineRel
 
         #region override 
         /// <summary>
-        /// Depends on COMport, so reassigning the port changes the hash.
+        /// Uses only the serial number, as Equals ignores the port.
         /// </summary>
         public override int GetHashCode()
         {
-            return (SerialNo.GetHashCode() ^ COMport.GetHashCode());
+            return (SerialNo.GetHashCode());
         }
         #endregion
     }

@@ -160,16 +160,16 @@ namespace MineRel
                 this.HostName = dev.HostName;
             }
 
-            // IP addresses are compared by their string form, so a different instance holding the
-            // same address is left as it is.
-            if(!this.IPAddress.ToString().Equals(dev.IPAddress.ToString()))
+            // IP addresses are compared by value, so a different instance holding the same address
+            // is left as it is.
+            if(!object.Equals(this.IPAddress, dev.IPAddress))
             {
                 this.IPAddress = dev.IPAddress;
             }
 
             // The comparison is element-wise. The incoming array replaces this one by reference,
             // not by copy.
-            if (!this.FWversion.SequenceEqual(dev.FWversion))
+            if (this.FWversion == null || dev.FWversion == null || !this.FWversion.SequenceEqual(dev.FWversion))
             {
                 this.FWversion = dev.FWversion;
             }
@@ -226,7 +226,7 @@ namespace MineRel
                     && Color[1] == other.Color[1]
                     && Color[2] == other.Color[2]
                     && HostName.Equals(other.HostName)
-                    && IPAddress.ToString().Equals(other.IPAddress.ToString()));
+                    && object.Equals(IPAddress, other.IPAddress));
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace MineRel
         {
             return this.SerialNo.GetHashCode()
                     ^ this.RSSI.GetHashCode()
-                    ^ this.Color.GetHashCode()
+                    ^ (this.Color[0] << 16 | this.Color[1] << 8 | this.Color[2])
                     ^ this.HostName.GetHashCode();
 
         }

@@ -828,8 +828,7 @@ namespace MineRel
                                 /// Display changed to idle window Dummy
                                 TaskManager.PushWindowStateQueue(TOOL_BOX_STATE.Idle, 0, false);
                             }
-
-                            if (this.ALVERO010.State == ALVERO010Model.STATE.CONNECTED)
+                            else if (this.ALVERO010.State == ALVERO010Model.STATE.CONNECTED)
                             {
                                 /// Screen changed to communication window
                                 TaskManager.PushWindowStateQueue(TOOL_BOX_STATE.Communicating, 0, false);
@@ -1486,6 +1485,10 @@ namespace MineRel
             }
             catch (Exception)
             {
+                if (this.ALVERO010.State == ALVERO010Model.STATE.CONNECTED)
+                {
+                    this.ALVERO010.Disconnect(MethodBase.GetCurrentMethod().ReflectedType.FullName + "." + MethodBase.GetCurrentMethod().Name);
+                }
                 return false;
             }
             finally
@@ -1581,6 +1584,10 @@ namespace MineRel
             }
             catch (Exception)
             {
+                if (this.ALVERO010.State == ALVERO010Model.STATE.CONNECTED)
+                {
+                    this.ALVERO010.Disconnect(MethodBase.GetCurrentMethod().ReflectedType.FullName + "." + MethodBase.GetCurrentMethod().Name);
+                }
                 return false;
             }
         }

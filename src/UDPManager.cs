@@ -356,10 +356,11 @@ namespace MineRel
             catch
             {
                 serverIP = null;
+                // Receive fills recvData even when CheckResponse then throws; a reply with the
+                // wrong Id yields no address.
+                recvData = null;
             }
 
-            // recvData is filled by Receive even when CheckResponse then throws, so a reply with
-            // the wrong Id still yields an address.
             if (recvData != null)
             {
                 serverIP = recvData.Address;
@@ -393,6 +394,7 @@ namespace MineRel
             catch
             {
                 serverIP = null;
+                recvData = null;
             }
 
             if (recvData != null)
@@ -426,7 +428,8 @@ namespace MineRel
             }
             catch
             {
-                // nop
+                // -1: no valid reply, as the synchronous overload returns.
+                notify(-1);
             }
         }
 
@@ -542,10 +545,11 @@ namespace MineRel
                             nicInfo.Add(nicInfoItem);
                         }
 
-                        // Stops collecting at SEARCH_WIFI_DEVICE_SIZE, but only inside the current
-                        // interface's loop.
+                        // Stops collecting at SEARCH_WIFI_DEVICE_SIZE, for this interface and the
+                        // ones after it.
                         if (nicInfo.Count >= SEARCH_WIFI_DEVICE_SIZE) { break; }
                     }
+                    if (nicInfo.Count >= SEARCH_WIFI_DEVICE_SIZE) { break; }
                 }
             }
 

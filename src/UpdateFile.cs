@@ -199,13 +199,13 @@ namespace MineRel
             }
             catch (System.IO.FileFormatException fex)
             {
-                // Only a format error propagates. Any other I/O failure leaves a partly filled
-                // object.
                 throw fex;
             }
             catch (Exception)
             {
-                //そのまま握り潰す
+                // A locked, unreadable or short file propagates too, so no partly filled object
+                // is made.
+                throw;
             }
             finally
             {

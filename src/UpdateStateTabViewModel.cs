@@ -850,6 +850,10 @@ namespace MineRel
                     ALVERO010Model m = (ALVERO010Model)sender;
                     if (m.UpdateStatusModel != null)
                     {
+                        if (this.UpdateStatusModel != null)
+                        {
+                            this.UpdateStatusModel.PropertyChanged -= new PropertyChangedEventHandler(UpdateStatusModelHandler);
+                        }
                         this.UpdateStatusModel = m.UpdateStatusModel;
                         // Every derived property is raised right after the switch, so bindings
                         // re-read the values from the new instance at once.

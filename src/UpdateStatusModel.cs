@@ -579,9 +579,8 @@ namespace MineRel
                     }
                     else
                     {
-                        // If the wait ran past CompWait, i exceeds CompWait and this adds a
-                        // negative number, moving the progress bar backwards.
-                        this.ProgressCount = this.ProgressCount + (file.CompWait - i);
+                        // If the wait ran past CompWait - 1 steps, only the last step is left.
+                        this.ProgressCount = this.ProgressCount + Math.Max(1, file.CompWait - i);
                     }
                     i++;
                 } while (ret == UInt32.MaxValue);
@@ -671,14 +670,14 @@ namespace MineRel
             }
 
             // Runs in the background and blocks in turn on each pending stage, toggling the flag
-            // every 500 ms. Only Completed ends a stage's loop. A Failed stage, or one that never
-            // starts, keeps this task looping forever, and later stages are not watched.
+            // every 500 ms. Completed ends a stage's loop; the end of the update ends them all,
+            // so a Failed stage, or one that never starts, does not keep this task looping.
             Task.Factory.StartNew(() =>
             {
                 if (this.IsBootNeedUpdate)
                 {
                     bool isExitFlg = false;
-                    while (!isExitFlg)
+                    while (!isExitFlg && this.IsUpdating)
                     {
                         Thread.Sleep(500);
                         switch (this.UpdateExecStatusBoot)
@@ -702,7 +701,7 @@ namespace MineRel
                 if (this.IsWiFiNeedUpdate)
                 {
                     bool isExitFlg = false;
-                    while (!isExitFlg)
+                    while (!isExitFlg && this.IsUpdating)
                     {
                         Thread.Sleep(500);
                         switch (this.UpdateExecStatusWiFi)
@@ -726,7 +725,7 @@ namespace MineRel
                 if (this.IsMainNeedUpdate)
                 {
                     bool isExitFlg = false;
-                    while (!isExitFlg)
+                    while (!isExitFlg && this.IsUpdating)
                     {
                         Thread.Sleep(500);
                         switch (this.UpdateExecStatusMain)

@@ -82,9 +82,7 @@ namespace MineRel.Tests
                 try
                 {
                     var files = UpdateFile.CreateUpdateFiles();
-                    var usable = files.Where(f => f.UpdateFileType == UpdateFileType.FIRM || f.UpdateFileType == UpdateFileType.WIFI || f.UpdateFileType == UpdateFileType.BOOT);
-                    Assert.Equal(new[] { "1.0.0.0" }, usable.Select(f => f.VersionStr));
-                    Assert.Equal(2, files.Count);
+                    Assert.Equal(new[] { "1.0.0.0" }, files.Select(f => f.VersionStr));
                 }
                 finally
                 {
