@@ -3451,7 +3451,7 @@ namespace MineRel
                     Directory.CreateDirectory(ERRORREPORT_DIRECTRY);
                 }
                 // The file name carries a second-level timestamp. If the EEPROM data is null,
-                // WriteAllBytes throws, the error is logged, and the path is still returned.
+                // WriteAllBytes throws, the error is logged, and null is returned.
                 tempFilePath = ERRORREPORT_DIRECTRY + "\\eeprom_" + DateTime.Now.ToString("yyyyMMddHHmmss") + E2PROMDATAFILE_EXTENSION;
                 ALVEROLogManager.WriteLogInfo("ALVERO010;  OutputAllEEPROMData >> " + tempFilePath);
                 File.WriteAllBytes(tempFilePath, eepbf);
@@ -3459,6 +3459,7 @@ namespace MineRel
             catch (Exception ex)
             {
                 ALVEROLogManager.WriteLogError("ALVERO010Model.OutputAllEEPROMData();  Exception occored >> " + ex.ToString());
+                tempFilePath = null;
             }
             return tempFilePath;
         }

@@ -1072,21 +1072,22 @@ namespace MineRel
                 return retValue;
             }
             /// <summary>
-            /// This call does not take the semaphore, unlike the other native calls. Each field
-            /// reads DateTime.Now separately.
+            /// This call does not take the semaphore, unlike the other native calls. All fields
+            /// come from one reading of DateTime.Now.
             /// </summary>
             public uint SetLocalTime()
             {
                 uint Result = 0;
                 DVI_SYSTEMTIME systime;
-                systime.wYear = (ushort)DateTime.Now.Year;
-                systime.wMonth = (ushort)DateTime.Now.Month;
-                systime.wDayOfWeek = (ushort)DateTime.Now.DayOfWeek;
-                systime.wDay = (ushort)DateTime.Now.Day;
-                systime.wHour = (ushort)DateTime.Now.Hour;
-                systime.wMinute = (ushort)DateTime.Now.Minute;
-                systime.wSecond = (ushort)DateTime.Now.Second;
-                systime.wMilliSeconds = (ushort)DateTime.Now.Millisecond;
+                DateTime now = DateTime.Now;
+                systime.wYear = (ushort)now.Year;
+                systime.wMonth = (ushort)now.Month;
+                systime.wDayOfWeek = (ushort)now.DayOfWeek;
+                systime.wDay = (ushort)now.Day;
+                systime.wHour = (ushort)now.Hour;
+                systime.wMinute = (ushort)now.Minute;
+                systime.wSecond = (ushort)now.Second;
+                systime.wMilliSeconds = (ushort)now.Millisecond;
 
                 ALVEROLogManager.WriteLogTrace(string.Format("J2534;  SetLocalTime Send argument : Result[{0}], systemTime[{1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}]",
                     Result, systime.wYear, systime.wMonth, systime.wDayOfWeek,

@@ -60,9 +60,9 @@ namespace MineRel
         }
 
         /// <summary>
-        /// Swaps in a new connection and checks it reaches the same unit by comparing the cached
-        /// serial with a fresh read from the device. It returns false on mismatch, but the new
-        /// connection stays in place either way.
+        /// Swaps in a new connection, for this manager and every page, and checks it reaches the
+        /// same unit by comparing the cached serial with a fresh read from the device. It returns
+        /// false on mismatch, but the new connection stays in place either way.
         /// </summary>
         public bool Reconnect(ALVEROConnectManager connectManager)
         {
@@ -71,6 +71,10 @@ namespace MineRel
                 byte[] serialOrg = new byte[E2PROMConstants.PRODUCT_SERIAL_SIZE];
                 byte[] serialRead = new byte[E2PROMConstants.PRODUCT_SERIAL_SIZE];
                 ConnectManager = connectManager;
+                foreach (E2PROMPage page in Pages)
+                {
+                    page.Manager = connectManager;
+                }
                 // The read is served from the cache where the page is already loaded, so this is
                 // the serial of the unit that was connected before.
                 Read(E2PROMConstants.PRODUCT_SERIAL_OFFSET, E2PROMConstants.PRODUCT_SERIAL_SIZE, serialOrg);
@@ -492,6 +496,11 @@ namespace MineRel
             char[] delimiters = new char[] { '-', '_' };
             var splited1 = wifi_ssid.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
             var splited2 = product_serial.Split(delimiters, StringSplitOptions.RemoveEmptyEntries);
+            // An erased field, or one without a hyphen or underscore, leaves the SSID as it is.
+            if (splited1.Length < 2 || splited2.Length < 2)
+            {
+                return;
+            }
             string result = splited1[0] + "-" + splited1[1] + "_" + splited2[0] + "-" + splited2[1];
             // The result is truncated to the SSID field size.
             Write(E2PROMConstants.WIFI_P2P_SSID_OFFSET, E2PROMConstants.WIFI_P2P_SSID_SIZE, result);

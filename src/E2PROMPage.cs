@@ -48,10 +48,22 @@ namespace MineRel
         /// </summary>
         public bool Empty { get; set; } = true;
 
+        private ALVEROConnectManager _Manager;
         /// <summary>
-        /// Set Connect Manager
+        /// Set Connect Manager, for this page and its clone
         /// </summary>
-        private ALVEROConnectManager Manager { get; set; }
+        public ALVEROConnectManager Manager
+        {
+            get { return _Manager; }
+            set
+            {
+                _Manager = value;
+                if (ClonePage != null)
+                {
+                    ClonePage.Manager = value;
+                }
+            }
+        }
 
         /// <summary>
         /// Constructor
@@ -130,8 +142,8 @@ namespace MineRel
                 {
                     ALVEROLogManager.WriteLogError("EEPROMPage.Read;  Exception occured");
                     ALVEROLogManager.WriteLogError("EEPROMPage.Read;  " + ex.ToString());
-                    // On a failed load the caller's buffer is left untouched.
-                    return;
+                    // A failed load reaches the caller, so no zero buffer passes for device data.
+                    throw;
                 }
             }
 
@@ -162,7 +174,7 @@ namespace MineRel
                 {
                     ALVEROLogManager.WriteLogError("EEPROMPage.Read;  Exception occured");
                     ALVEROLogManager.WriteLogError("EEPROMPage.Read;  " + ex.ToString());
-                    return;
+                    throw;
                 }
             }
 
@@ -192,8 +204,8 @@ namespace MineRel
                 {
                     ALVEROLogManager.WriteLogError("EEPROMPage.Read;  Exception occured");
                     ALVEROLogManager.WriteLogError("EEPROMPage.Read;  " + ex.ToString());
-                    // A failed load drops the write after logging it.
-                    return;
+                    // A failed load reaches the caller, so the write is not taken as stored.
+                    throw;
                 }
             }
 
@@ -284,14 +296,18 @@ namespace MineRel
                 // Get Write Data
                 byte[] buffer = new byte[size];
                 // Only the given range is sent, not the whole page. Its backup bytes are updated
-                // first, so OrigValue then reports the new bytes.
+                // once the device took them, so OrigValue then reports the new bytes.
                 Array.Copy(dataCache, (offset - Offset), buffer, 0, size);
+
+                // Write E2PROM
+                if (Manager.DVIE2PROMWrite(offset, size, buffer) != 0)
+                {
+                    // Backup and Dirty stay as they are, so the range still counts as unsaved.
+                    throw new Exception(string.Format("Fail DVIE2PROMWrite({0},{1})", offset, size));
+                }
 
                 // Write Data to Page
                 Array.Copy(dataCache, (offset - Offset), dataBackup, (offset - Offset), size);
-
-                // Write E2PROM
-                Manager.DVIE2PROMWrite(offset, size, buffer);
 
                 // Flush Clear
                 Dirty = false;

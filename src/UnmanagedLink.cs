@@ -13,7 +13,7 @@ namespace MineRel
         static extern System.IntPtr LoadLibrary(string lpFileName);
 
         // Get method fn()
-        [DllImport("kernel32.dll")]
+        [DllImport("kernel32.dll", SetLastError = true)]
         static extern IntPtr GetProcAddress(IntPtr hModule, string lpProcName);
 
         // Release dll

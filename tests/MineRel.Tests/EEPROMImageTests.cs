@@ -24,5 +24,14 @@ namespace MineRel.Tests
             Assert.Equal(-1, image[E2PROMConstants.PRODUCT_SERIAL_OFFSET]);
             Assert.Equal(45, image.Count(x => x >= 0));
         }
+
+        [Fact]
+        public void AFailedFirstPageLoadReachesTheCaller()
+        {
+            // No connection to read through, so the page load fails.
+            var manager = new E2PROMManager(null);
+            Assert.ThrowsAny<System.Exception>(() => manager.Read(E2PROMConstants.PRODUCT_SERIAL_OFFSET, 4, new byte[4]));
+            Assert.ThrowsAny<System.Exception>(() => manager.Write(E2PROMConstants.PRODUCT_SERIAL_OFFSET, 4, new byte[4]));
+        }
     }
 }
