@@ -71,11 +71,10 @@ namespace MineRel
 		public void AccessPointEnterpriseAuthPWOpen_Checked(object sender, RoutedEventArgs e)
 		{
             TextBox tb = this.FindName("AccessPointEnterpriseAuthInputPWUnCovered") as TextBox;
-			// Clears the uncovered box each time the password is shown, so earlier text never
-			// appears in plain view.
-			tb.Text = "";
-
             PasswordBox pb = this.FindName("AccessPointEnterpriseAuthInputPW") as PasswordBox;
+			// Shows the typed password, so unchecking copies it back unchanged.
+			tb.Text = pb.Password;
+
 			tb.Visibility = Visibility.Visible;	// UnCovered TextBox
 			pb.Visibility = Visibility.Hidden;	//Covered TexBox
 		}

@@ -54,8 +54,11 @@ namespace MineRel
 		private void OtherNetworkOK_Click(object sender, RoutedEventArgs e)
 		{
 			// The view model applies the settings before Result is set to OK and the window
-			// closes.
-			ViewModel.OK_Click();
+			// closes. Settings it cannot apply keep the window open.
+			if (!ViewModel.OK_Click())
+			{
+				return;
+			}
 
 			Result = MessageBoxResult.OK;
 			Close();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace MineRel
 {
@@ -41,6 +42,8 @@ namespace MineRel
                 {
                     _AuthenticationIndex = value;
                     IsEnterpriseMode = (value != 0);
+                    // OK follows the credentials of the mode now chosen.
+                    this.IsEnableOtherNerworkOKButton = SSID_Check(SSIDInput) && (IsEnterpriseMode ? (IsIDCheckOK && IsPasswordCheckOK) : Password_Check(Password ?? ""));
                 }
             }
         }
@@ -79,9 +82,8 @@ namespace MineRel
             set
             {
                 _SSIDInput = value;
-                // Only SSID emptiness decides OK here. This overwrites whatever state the password
-                // or ID checks left behind.
-                this.IsEnableOtherNerworkOKButton = SSID_Check(value);
+                // OK needs the SSID and the credentials of the current mode.
+                this.IsEnableOtherNerworkOKButton = SSID_Check(value) && (IsEnterpriseMode ? (IsIDCheckOK && IsPasswordCheckOK) : Password_Check(Password ?? ""));
                 this.OnPropertyChanged("SSIDInput");
             }
         }
@@ -196,7 +198,7 @@ namespace MineRel
         }
 
         bool _IsShowPassword { get; set; }
-        private bool IsPasswordCheckOK { get; set; } = true;
+        private bool IsPasswordCheckOK { get; set; } = false;
         private bool IsIDCheckOK { get; set; }
 
         public bool IsVisibleEnterpriseInputMaskedPassword
@@ -389,10 +391,20 @@ namespace MineRel
         /// <summary>
         /// Writes authentication, IP mode, SSID and addresses to the model, then commits either the
         /// enterprise or the personal settings. Index 0 gives authentication 8 and index 1 gives 6.
+        /// Returns false, with nothing written, for an address that is not four dotted numbers of
+        /// 0 to 255, and false when the credentials cannot be encrypted.
         /// </summary>
-        public void OK_Click()
+        public bool OK_Click()
         {
             byte[] ip = new byte[4];
+            foreach (string address in new[] { this.IPAddress, this.SubNetMask })
+            {
+                string[] parts = address.Split('.');
+                if (parts.Length != 4 || !parts.All(s => byte.TryParse(s, out byte b)))
+                {
+                    return false;
+                }
+            }
 
             if (AuthenticationIndex == 0)
             {
@@ -406,8 +418,6 @@ namespace MineRel
             (model as WiFiInfraModel).AutoIP = (byte)(AutoIPAddressIsChecked ? 1 : 0);
             (model as WiFiInfraModel).SettingSSID = SSIDInput;     // store SSID
             int i = 0;
-            // Each dotted part must parse as a byte. A part over 255 or a non-number throws, and
-            // more than four parts overrun the array.
             foreach (String s in this.IPAddress.Split('.'))                     // update ipaddress
             {
                 ip[i] = byte.Parse(s);
@@ -429,7 +439,7 @@ namespace MineRel
             if (IsEnterpriseMode)
             {
                 byte[] iv = EncryptManager.CreateIV();
-                if (iv == null) { return; }
+                if (iv == null) { return false; }
                 byte[] pw;
                 byte[] id;
                 string tmp = OtherNetworkEnterpriseInputPassword;
@@ -449,7 +459,7 @@ namespace MineRel
 
                 // If ID encryption fails, the method leaves after the IP and SSID fields were
                 // already written but before any credential is stored.
-                if (id == null) { return; }
+                if (id == null) { return false; }
                 (model as WiFiInfraModel).EAP_ID = id;
                 if (pw == null)
                 {
@@ -473,6 +483,7 @@ namespace MineRel
                 (model as WiFiInfraModel).SetInfraHistory();
                 (model as WiFiInfraModel).SetInfraAuth();
             }
+            return true;
         }
 
         public override void ReflectViewModelLabel()

@@ -74,9 +74,11 @@ namespace MineRel
         private void PTPWindowOKButton_Click(object sender, RoutedEventArgs e)
         {
             // The view model is told first and the window closes after, so OK_Click still runs
-            // while the window is open.
-            WindowViewModel.OK_Click();
-            Close();
+            // while the window is open. A failed write keeps it open with the entered settings.
+            if (WindowViewModel.OK_Click())
+            {
+                Close();
+            }
         }
 
         /// <summary>

@@ -215,6 +215,7 @@ namespace MineRel
                 _IsViewPassword = value;
 
                 OnPropertyChanged("IsViewPassword");
+                OnPropertyChanged("IsNotViewPassword");
             }
         }
         /// <summary>
@@ -228,11 +229,11 @@ namespace MineRel
             }
             set
             {
-                // This property shares its field with IsViewPassword but raises only its own
-                // change, so each binding sees only the notification for the property it uses.
+                // This property shares its field with IsViewPassword, so both changes are raised.
                 _IsViewPassword = !value;
 
                 OnPropertyChanged("IsNotViewPassword");
+                OnPropertyChanged("IsViewPassword");
             }
         }
 

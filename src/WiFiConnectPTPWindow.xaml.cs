@@ -98,8 +98,11 @@ namespace MineRel
                 WiFiConnectPTPWindowViewModel.Password = pwb.Password;
             }
 
-            WiFiConnectPTPWindowViewModel.OK_Click();
-            Close();
+            // A failed write keeps the window open with the entered settings.
+            if (WiFiConnectPTPWindowViewModel.OK_Click())
+            {
+                Close();
+            }
         }
 
         /// <summary>

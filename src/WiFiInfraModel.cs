@@ -118,8 +118,8 @@ namespace MineRel
             this._DetectedAccessPointList = new List<WiFiAccessPointModel>();
             this.DetectedAccessPointList = new List<WiFiAccessPointModel>();
 
-            // Used only as a cancellable 1.5 s sleep between scan retries. After Stop signals it,
-            // it stays set and later waits return at once.
+            // Used only as a cancellable 1.5 s sleep between scan retries. Each scan resets it,
+            // so a Stop from an earlier scan does not cut the waits short.
             this.CtrlEvent = new CountdownEvent(1);
 
             this._SettingSSID = e2promManager.FactoryString(E2PROMConstants.WIFI_INFRA_SSID_OFFSET, E2PROMConstants.WIFI_INFRA_SSID_SIZE);
@@ -142,10 +142,11 @@ namespace MineRel
         /// </summary>
         private void Scan()
         {
+            // Cleared before the task starts, so a Stop right after Run or Rescan is not lost.
+            this.IsCanceled = false;
+            this.CtrlEvent.Reset();
             this.ScanTask = Task.Factory.StartNew(() =>
             {
-                this.IsCanceled = false;
-
                 uint retDvi = 0x42000008;
                 bool canceled = false;
 

@@ -142,7 +142,7 @@ namespace MineRel
         /// <summary>
         /// Writes every setting to device memory and sets the flag that makes the device reconnect
         /// and reboot. Authentication is always WPA2-PSK AES. Returns false only if an exception
-        /// escapes, for example from an out-of-range ChannelIndex.
+        /// escapes, for example from an out-of-range ChannelIndex or a failed memory write.
         /// </summary>
         public bool Write()
         {
@@ -272,7 +272,7 @@ namespace MineRel
                     {
                         Manager.Write(E2PROMConstants.WIFI_P2P_KEY_OFFSET, E2PROMConstants.WIFI_P2P_KEY_SIZE, value);
                     }
-                    catch { }
+                    catch { throw; }
                 }
             }
 
@@ -309,7 +309,7 @@ namespace MineRel
                     {
                         Manager.Write(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, (UInt32)4, value);
                     }
-                    catch { }
+                    catch { throw; }
                 }
             }
 
@@ -340,7 +340,7 @@ namespace MineRel
                     {
                         Manager.Write(E2PROMConstants.WIFI_P2P_NETMASK_OFFSET, (UInt32)4, value);
                     }
-                    catch { }
+                    catch { throw; }
 
                 }
             }

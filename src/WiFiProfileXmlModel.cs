@@ -102,6 +102,15 @@ namespace MineRel
                             WiFiProfilesRoot.Add(xs.Deserialize(reader) as WiFiProfilesRoot);
                         }
                         catch {}
+                        finally
+                        {
+                            // Each file is closed once read, so no handle stays open.
+                            if (sr != null)
+                            {
+                                sr.Close();
+                                sr = null;
+                            }
+                        }
                     }
                 }
 
