@@ -202,12 +202,12 @@ namespace MineRel
 
         public int? TimeToAlert
         {
-            // The value passes straight through to the model, and null is allowed by the int?
-            // type.
+            // The value passes straight through to the model; a cleared input (null) gives the
+            // default of 1.
             get { return ((ALVERO010Model)model).ALVERO010TimeToAlert; }
             set
             {
-                if(value.Equals(""))
+                if(value == null)
                 {
                     ((ALVERO010Model)model).ALVERO010TimeToAlert = 1;
                 } else
@@ -342,7 +342,7 @@ namespace MineRel
             get { return ((ALVERO010Model)model).ALVERO010_WiFi_TimeToAlert; }
             set
             {
-                if (value.Equals(""))
+                if (value == null)
                 {
                     ((ALVERO010Model)model).ALVERO010_WiFi_TimeToAlert = 1;
                 }

@@ -108,6 +108,10 @@ namespace MineRel
 
                 }));
             }
+            else
+            {
+                IsShowDialog = false;
+            }
         }
 
         public void ResetDialogLabel()

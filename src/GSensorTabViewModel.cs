@@ -723,10 +723,8 @@ namespace MineRel
 
             set
             {
-                // Input is clamped to 0 to 100: null becomes 0 and 150 becomes 100. Negative input
-                // such as -5 falls through every branch and leaves the value unchanged, but
-                // SettingValueChange is still called.
-                if (value == null)
+                // Input is clamped to 0 to 100: null or -5 becomes 0 and 150 becomes 100.
+                if (value == null || value < 0)
                     model.GSensorSensitive = 0;
                 else if (value > 100)
                     model.GSensorSensitive = 100;

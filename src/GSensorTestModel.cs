@@ -153,27 +153,37 @@ namespace MineRel
             }
 
             // 設定書き換え
-            GSensorSettingBackupAndOverwrite();
+            try
+            {
+                GSensorSettingBackupAndOverwrite();
+            }
+            catch (Exception)
+            {
+                // A failed device write leaves the test unstarted, as a failed command does.
+                ALVEROLogManager.WriteLogDebug("GSensorTestModel;  Failed to write the test settings");
+                resultErrorFlg = true;
+                return;
+            }
 
             // Gives the device 100 ms to take the written settings before the test starts.
             System.Threading.Thread.Sleep(100);
 
             // テストコマンド送信
             ret = ALVEROConnectManager.GSensorTestSTART(_GSensorSensitive.Value);
-            // On this failure the settings were already overwritten and are not restored.
+            // On this failure the overwritten settings are restored.
             if (ret != 0)
             {
                 ALVEROLogManager.WriteLogDebug("GSensorTestModel;  Failed to check +B");
                 resultErrorFlg = true;
+                GSensorSettingBackToTheOriginal();
                 return;
             }
 
+            // Cancel is reset before the task starts, so a Stop issued right after Run is kept.
+            this.cancel = false;
             // クリックえおチェック
             task = Task.Factory.StartNew(() =>
             {
-                // Cancel is reset inside the task. A Stop issued before the task starts running is
-                // lost.
-                this.cancel = false;
                 ALVEROLogManager.WriteLogDebug("GSensorTestModel;  Start test thread");
 
                 while (true)

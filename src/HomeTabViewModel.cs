@@ -114,14 +114,13 @@ namespace MineRel
         private MainDetectedDeviceViewModel _MainDevice { get; set; } = null;
         public MainDetectedDeviceViewModel MainDevice
         {
-            // A null backing field yields a fresh placeholder on each read, so state set on the
-            // returned object, such as IsEnabledCancelButton, is lost until a real device is
-            // assigned.
+            // A null backing field gets a placeholder that is kept, so state set on it, such as
+            // IsEnabledCancelButton, lasts until a real device is assigned.
             get
             {
                 if (_MainDevice == null)
                 {
-                    return new MainDetectedDeviceViewModel(null,false);
+                    _MainDevice = new MainDetectedDeviceViewModel(null,false);
                 }
                 return _MainDevice;
             }
@@ -369,8 +368,8 @@ namespace MineRel
         {
             if (((ConnectStateModel)model).IsAutoConnectedWiFi_Start)
             {
-                // Before any connected device is assigned this sets the flag on a throwaway
-                // placeholder, so it has no lasting effect.
+                // Before any connected device is assigned this sets the flag on the kept
+                // placeholder.
                 this.MainDevice.IsEnabledCancelButton = true;
             }
         }
@@ -431,13 +430,16 @@ namespace MineRel
             try
             {
                 // Property names without an entry are ignored, and any exception from a handler is
-                // swallowed so model notifications never propagate errors.
+                // logged, not passed on, so model notifications never propagate errors.
                 if (ModelEventHandlerTbl.ContainsKey(e.PropertyName))
                 {
                     ModelEventHandlerTbl[e.PropertyName](sender, e);
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                ALVEROLogManager.WriteLogError("HomeTab;  " + ex.ToString());
+            }
         }
 
         #endregion Method

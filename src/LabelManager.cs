@@ -647,6 +647,8 @@ namespace MineRel
                 catch (Exception ex)
                 {
                     ex.ToString();
+                    // A file that cannot be read or parsed is left out like an invalid one.
+                    Language_AllFilePath = Language_AllFilePath.Where(e => e != filePath).ToArray();
                     continue;
                 }
                 finally

@@ -1235,6 +1235,8 @@ namespace MineRel
                 // Check App.config`s DefaultLanguage setting
                 if (ConfigurationManager.AppSettings["Language_default"] != null)
                 {
+                    // The configured default holds unless the UI culture has its own setting.
+                    language = ConfigurationManager.AppSettings["Language_default"];
                     // Example: a UI culture of "en-US" looks up the setting "Language_en-US". The
                     // invariant culture has the name "", which gives "Language_".
                     string key = "Language_" + currentUICulture;

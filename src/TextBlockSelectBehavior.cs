@@ -64,6 +64,8 @@ namespace MineRel
             AssociatedObject.MouseDown -= AssociatedObject_MouseDown;
             AssociatedObject.MouseMove -= AssociatedObject_MouseMove;
             AssociatedObject.MouseUp -= AssociatedObject_MouseUp;
+            // The window handlers go too, in case the TextBlock is still loaded.
+            AssociatedObject_Unloaded(AssociatedObject, null);
             base.OnDetaching();
         }
 
@@ -93,7 +95,7 @@ namespace MineRel
             {
                 // Loaded can fire again after Unloaded; since Unloaded removes these handlers,
                 // each load cycle keeps exactly one subscription.
-                _window.MouseDown += _window_MouseDown;
+                _window.PreviewMouseDown += _window_MouseDown;
                 _window.PreviewKeyDown += _window_PreviewKeyDown;
             }
         }
@@ -108,7 +110,7 @@ namespace MineRel
             // Window Event Reset
             if (_window != null)
             {
-                _window.MouseDown -= _window_MouseDown;
+                _window.PreviewMouseDown -= _window_MouseDown;
                 _window.PreviewKeyDown -= _window_PreviewKeyDown;
             }
         }
@@ -123,15 +125,16 @@ namespace MineRel
         /// <param name="e"></param>
         private void _window_MouseDown(object sender, MouseButtonEventArgs e)
         {
-            // A mouse-down inside the TextBlock bubbles up here as well. Only the highlight is
-            // cleared: SelectedText and the positions remain, so Ctrl+C still copies the last
-            // selection. Double-clicks and right-clicks are left alone so they don't wipe the
-            // selection they act on.
+            // The preview sees every mouse-down in the window, also those a control handles, and
+            // runs before the TextBlock's own. The highlight and SelectedText are cleared, so
+            // Ctrl+C after a click elsewhere is left to the focused control. Double-clicks and
+            // right-clicks are left alone so they don't wipe the selection they act on.
             if ((e.ClickCount == 1) && (StartSelectPosition != null) && (EndSelectPosition != null) && (e.RightButton != MouseButtonState.Pressed))
             {
                 // Deselect Background
                 TextRange range = new TextRange(AssociatedObject.ContentStart, AssociatedObject.ContentEnd);
                 range.ApplyPropertyValue(TextElement.BackgroundProperty, new SolidColorBrush(Colors.Transparent));
+                SelectedText = "";
             }
         }
 
@@ -247,9 +250,11 @@ namespace MineRel
 
                 // Deselect Selected Byte
                 var selectRange = new TextRange(StartSelectPosition, selectPosition);
-                // A shorter range than before means the drag moved back, so the span between the
+                // A shorter range than before means the drag moved back, and a drag across the
+                // start leaves the old span on the other side; either way the span between the
                 // new end and the old end is cleared before the rest is repainted.
-                if (selectRange.Text.Length < SelectedText.Length)
+                if (selectRange.Text.Length < SelectedText.Length
+                    || (EndSelectPosition != null && Math.Sign(selectPosition.CompareTo(StartSelectPosition)) != Math.Sign(EndSelectPosition.CompareTo(StartSelectPosition))))
                 {
                     if (EndSelectPosition != null)
                     {

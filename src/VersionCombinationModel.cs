@@ -118,7 +118,7 @@ namespace MineRel
                 }
 
                 // The XML is written next to the spreadsheet, under the given file name.
-                string path = Path.GetDirectoryName(xlxsFilePath) + "\\"+ xmlFileName;
+                string path = Path.Combine(Path.GetDirectoryName(xlxsFilePath), xmlFileName);
 
                 VerCombiManager.VerCombiWrite(VersionCombiDataList, path);
 

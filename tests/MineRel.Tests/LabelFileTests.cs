@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Xunit;
@@ -17,6 +18,21 @@ namespace MineRel.Tests
             foreach (string key in attributes.Keys)
             {
                 Assert.True(LabelManager.GetLabel(key) != null, key);
+            }
+        }
+
+        [Fact]
+        public void UnreadableLabelFileIsNotListed()
+        {
+            string path = Path.Combine(Path.GetDirectoryName(typeof(LabelManager).Assembly.Location), "Language", "Broken.xml");
+            File.WriteAllText(path, "<LabelsRoot><Contents>");
+            try
+            {
+                Assert.DoesNotContain("Broken", LabelManager.LanguageNameList_Dynamic().Values);
+            }
+            finally
+            {
+                File.Delete(path);
             }
         }
 
