@@ -43,7 +43,7 @@ namespace MineRel
                     _AuthenticationIndex = value;
                     IsEnterpriseMode = (value != 0);
                     // OK follows the credentials of the mode now chosen.
-                    this.IsEnableOtherNerworkOKButton = SSID_Check(SSIDInput) && (IsEnterpriseMode ? (IsIDCheckOK && IsPasswordCheckOK) : Password_Check(Password ?? ""));
+                    this.IsEnableOtherNerworkOKButton = OKButton_Check(SSIDInput);
                 }
             }
         }
@@ -82,8 +82,7 @@ namespace MineRel
             set
             {
                 _SSIDInput = value;
-                // OK needs the SSID and the credentials of the current mode.
-                this.IsEnableOtherNerworkOKButton = SSID_Check(value) && (IsEnterpriseMode ? (IsIDCheckOK && IsPasswordCheckOK) : Password_Check(Password ?? ""));
+                this.IsEnableOtherNerworkOKButton = OKButton_Check(value);
                 this.OnPropertyChanged("SSIDInput");
             }
         }
@@ -372,6 +371,14 @@ namespace MineRel
         private bool SSID_Check(string ssid)
         {
             return (ssid.Length != 0);
+        }
+
+        /// <summary>
+        /// OK needs the SSID and the credentials of the current mode.
+        /// </summary>
+        private bool OKButton_Check(string ssid)
+        {
+            return SSID_Check(ssid) && (IsEnterpriseMode ? (IsIDCheckOK && IsPasswordCheckOK) : Password_Check(Password ?? ""));
         }
 
         private bool UserID_Check(string id)
