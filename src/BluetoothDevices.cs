@@ -90,9 +90,8 @@ namespace MineRel
 
             using (var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_PnPEntity"))
             {
-                foreach (var obj1 in searcher.Get())
+                foreach (ManagementObject obj in searcher.Get())
                 {
-                    ManagementObject obj = (ManagementObject)obj1;
                     string name = obj["Name"] as string;
                     string classGuid = obj["ClassGuid"] as string;
                     string deviceId = obj["DeviceID"] as string;

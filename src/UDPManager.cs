@@ -534,7 +534,7 @@ namespace MineRel
 
                             for (int addrIndex = 0; addrIndex < 4; ++addrIndex)
                             {
-                                broadcastArray[addrIndex] = (byte)((byte)broadcastArray[addrIndex] | (byte)~maskArray[addrIndex]);
+                                broadcastArray[addrIndex] = (byte)(broadcastArray[addrIndex] | ~maskArray[addrIndex]);
                             }
 
                             NICInfo nicInfoItem = new NICInfo();

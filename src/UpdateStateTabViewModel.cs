@@ -774,7 +774,7 @@ namespace MineRel
                         }
                         else if (model.IsMode_DriveRecorderToInterface == true)
                         {
-                            model.RebootEx((uint)1);
+                            model.RebootEx(1);
                         }
                         else
                         {
@@ -826,9 +826,7 @@ namespace MineRel
             // If the lookup or the launch throws, URL_DEFAULT is opened instead.
             try
             {
-                string tmpStr2 = RegManager.Language;
-                string tmpStr = "URL_" + tmpStr2;
-                System.Diagnostics.Process.Start(System.Convert.ToString(System.Configuration.ConfigurationManager.AppSettings[tmpStr]));
+                System.Diagnostics.Process.Start(System.Configuration.ConfigurationManager.AppSettings["URL_" + RegManager.Language]);
             }
             catch
             {

@@ -511,7 +511,7 @@ namespace MineRel
             // minus one to make it inclusive. Example: TopAddress 0x10000 and DataSize 5000 give
             // (5000 + 4096) / 4096 * 4096 = 8192, so the range is 0x10000 to 0x11FFF; an exact
             // 8192 bytes gives 12288, so one block more than the data is erased.
-            uint endAddr = startAddr + ((uint)(file.DataSize + UpdateStatusModel.SEND_DATA_SIZE) / 4096 * 4096) - 1;
+            uint endAddr = startAddr + ((uint)(file.DataSize + UpdateStatusModel.SEND_DATA_SIZE) / UpdateStatusModel.SEND_DATA_SIZE * UpdateStatusModel.SEND_DATA_SIZE) - 1;
             IsFailedToRebootAfterFwUpdate = false;
 
             //  一体型かつブート更新時に、ファーム起動中の予備ブート遷移を考慮する
@@ -538,7 +538,7 @@ namespace MineRel
 
             // A nonzero result means the download could not start; the else branch restores the
             // boot mode.
-            if (this.ALVEROConnectManager.DVIDownLoadStart((UInt32)(int)file.UpdateFileType, file.StartAddress, file.Version) == 0)
+            if (this.ALVEROConnectManager.DVIDownLoadStart((UInt32)file.UpdateFileType, file.StartAddress, file.Version) == 0)
             {
                 //  WiFi以外の時はフラッシュ、P2Pデフォルト値生成の実施
                 if (file.UpdateFileType != UpdateFileType.WIFI)
