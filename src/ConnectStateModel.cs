@@ -527,19 +527,19 @@ namespace MineRel
             List<DetectedDeviceWiFi> detectedList = new List<DetectedDeviceWiFi>();
             // Three probe rounds of 500 ms each help catch units that miss a single broadcast. The
             // first reply seen for a serial number is kept.
-            for (int i = 0; i < 3; i++)
+            for (int i = 0; i < DETECT_LOOP_WIFI; i++)
             {
                 foreach (DetectedDeviceWiFi dL in this.UDPManager.DetectDevices(500))
                 {
-                    bool flag = false;
+                    bool isListed = false;
                     foreach (DetectedDeviceWiFi dL2 in detectedList)
                     {
                         if (dL2.SerialNo.Equals(dL.SerialNo))
                         {
-                            flag = true;
+                            isListed = true;
                         }
                     }
-                    if (!flag)
+                    if (!isListed)
                     {
                         detectedList.Add(dL);
                     }
@@ -625,7 +625,7 @@ namespace MineRel
                     {
                         // Auto reconnect is skipped when the known entry is already the main
                         // device, so the same unit is not connected twice.
-                        if (!((DetectedDeviceWiFi) target).IsMainDevice && d.HostName.Equals(Environment.MachineName))
+                        if (!target.IsMainDevice && d.HostName.Equals(Environment.MachineName))
                         {
                             UDPManager.HostNameRegister( false, d.IPAddress, Environment.MachineName );
                             d.HostName = "";
@@ -865,8 +865,7 @@ namespace MineRel
                     else if (ddR.HostName.Equals(Environment.MachineName))
                     {
                         ALVEROLogManager.WriteLogDebug ( $"TryConnectDeviceWiFi;  success(already connected)" );
-                        byte[] Color = ddR.Color;
-                        dw.Color = Color;
+                        dw.Color = ddR.Color;
                         ret = TRY_CONNECT_STATE.SUCCESS;
                     }
 

@@ -1367,14 +1367,14 @@ namespace MineRel
                     // The "\r" is stripped so that files saved with CRLF line ends still parse,
                     // because the split is on '\n' only.
                     var nums = lines[line].Replace("\r", "").Split(',');
-                    for (int num = 1; num < nums.Length; num++)
+                    for (int column = 1; column < nums.Length; column++)
                     {
                         // "-1" marks a cell that must not be written; every other field is read as
                         // hexadecimal, so "1F" becomes 31.
-                        if (nums[num].Equals("-1"))
-                            result[(line - 1) * 0x10 + num - 1] = -1;
+                        if (nums[column].Equals("-1"))
+                            result[(line - 1) * 0x10 + column - 1] = -1;
                         else
-                            result[(line - 1) * 0x10 + num - 1] = int.Parse(nums[num], System.Globalization.NumberStyles.HexNumber);
+                            result[(line - 1) * 0x10 + column - 1] = int.Parse(nums[column], System.Globalization.NumberStyles.HexNumber);
                     }
                 }
             }

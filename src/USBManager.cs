@@ -30,7 +30,7 @@ namespace MineRel
             ALVERO010_Founded = false;
 
             // 初めて実行するときはデバイスリストも更新する
-            device_change.Enqueue((int)1);
+            device_change.Enqueue(1);
         }
 
         /// <summary>
@@ -85,12 +85,12 @@ namespace MineRel
         /// </summary>
         public static void CheckALVERO_010()
         {
-            device_change.Enqueue((int)1);
+            device_change.Enqueue(1);
         }
 
         private static Boolean FindUSBDevice(string devName)
         {
-            Boolean flg = false;
+            Boolean isFound = false;
             // Backslashes and single quotes are escaped so that the name stays inside the WQL
             // string literal.
             string escapedName = devName.Replace("\\", "\\\\").Replace("'", "\\'");
@@ -104,13 +104,13 @@ namespace MineRel
                     // An exact caption comparison after the WQL filter.
                     if (devName.Equals((string)mo.GetPropertyValue("Caption")))
                     {
-                        flg = true;
+                        isFound = true;
                         break;
                     }
                 }
                 moc.Dispose();
             }
-            return flg;
+            return isFound;
         }
     }
 }

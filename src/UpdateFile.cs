@@ -50,10 +50,10 @@ namespace MineRel
                 {
                     // A byte value of 0x80 or more in the top byte overflows int and gives a
                     // negative size.
-                    ret += HeaderData[8 + 3] * 0x100_0000;
-                    ret += HeaderData[8 + 2] * 0x1_0000;
-                    ret += HeaderData[8 + 1] * 0x100;
-                    ret += HeaderData[8 + 0];
+                    ret += HeaderData[OFFSET_DATA_SIZE + 3] * 0x100_0000;
+                    ret += HeaderData[OFFSET_DATA_SIZE + 2] * 0x1_0000;
+                    ret += HeaderData[OFFSET_DATA_SIZE + 1] * 0x100;
+                    ret += HeaderData[OFFSET_DATA_SIZE + 0];
 
                     _DataSize = ret;
                 }
@@ -145,10 +145,10 @@ namespace MineRel
 
                 // The type is read little-endian from bytes 0 and 1. Only MAIN, WIFI and 2ND are
                 // accepted.
-                ushort tmp = BitConverter.ToUInt16(HeaderData, 0);
+                ushort fileType = BitConverter.ToUInt16(HeaderData, 0);
 
 
-                switch (tmp)
+                switch (fileType)
                 {               
                     case FILE_TYPE_MAIN:
                         UpdateFileType = UpdateFileType.FIRM;
@@ -170,7 +170,7 @@ namespace MineRel
                         break;
 
                     default:
-                        throw new System.IO.FileFormatException(string.Format("Invalid update file type {0}", tmp.ToString("X4")));
+                        throw new System.IO.FileFormatException(string.Format("Invalid update file type {0}", fileType.ToString("X4")));
                 }
 
                 // バージョンデータ
@@ -181,12 +181,12 @@ namespace MineRel
                     byte[] dest_count = new byte[4];
                     Array.Copy(HeaderData, OFFSET_PROGRAM_DESTINATION_SIZE, dest_count, 0, dest_count.Length);
 
-                    int tmpsize = BitConverter.ToInt32(dest_count, 0);
+                    int destinationCount = BitConverter.ToInt32(dest_count, 0);
 
                     DestinationList = new List<byte[]>();
                     // At most 64 destinations of 2 bytes each are read from offset 44. Offsets 44
                     // to 171 stay inside the 256-byte header.
-                    for (int i = 0; i < tmpsize; i++)
+                    for (int i = 0; i < destinationCount; i++)
                     {
                         if (64 <= i) break;
 

@@ -99,16 +99,16 @@ namespace MineRel
                     {
                         if (c.CellValue != null)
                         {
-                            string tmp = GetCellValue(wbPart, c);
+                            string value = GetCellValue(wbPart, c);
 
                             if(cellCount== 0)
                             {
-                                data.A_Driver = tmp;
+                                data.A_Driver = value;
                                 cellCount++;//=1 with cellcount++
                             }
                             else if(cellCount == 1)
                             {
-                                data.B_Firm= tmp;
+                                data.B_Firm= value;
                                 cellCount = 0;//2항목밖에 없으므로 2부터 0으로 초기화
                                 VersionCombiDataList.Add(data);
                             }
