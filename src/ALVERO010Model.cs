@@ -736,7 +736,7 @@ namespace MineRel
                         if (_ALVERO010BuzzerPattern != BuzzerPattern.InvalidPattern)
                         {
                             e2promManager.Read(E2PROMConstants.SET_BUZZER_PATTERN_OFFSET, ref val);
-                            _ALVERO010BuzzerPattern = (BuzzerPattern)(val == ((byte)BuzzerPattern.Intermitted) ? BuzzerPattern.Intermitted : BuzzerPattern.Continuous);
+                            _ALVERO010BuzzerPattern = val == (byte)BuzzerPattern.Intermitted ? BuzzerPattern.Intermitted : BuzzerPattern.Continuous;
                         }
                     }
                     catch
@@ -754,7 +754,7 @@ namespace MineRel
                     if (value != BuzzerPattern.InvalidPattern)
                     {
 
-                        byte setVal = (byte)(value == BuzzerPattern.Intermitted ? (byte)BuzzerPattern.Intermitted : (byte)BuzzerPattern.Continuous);
+                        byte setVal = value == BuzzerPattern.Intermitted ? (byte)BuzzerPattern.Intermitted : (byte)BuzzerPattern.Continuous;
                         e2promManager.Write(E2PROMConstants.SET_BUZZER_PATTERN_OFFSET, setVal);
                     }
                 }
@@ -1582,7 +1582,7 @@ namespace MineRel
         {
             get
             {
-                byte[] ret = new byte[(int)E2PROMConstants.PROGRAM_MAIN_VERSION_SIZE];
+                byte[] ret = new byte[E2PROMConstants.PROGRAM_MAIN_VERSION_SIZE];
                 if (State == STATE.CONNECTED)
                 {
                     try
@@ -1609,7 +1609,7 @@ namespace MineRel
             {
                 if (State == STATE.CONNECTED)
                 {
-                    byte[] setVal = new byte[(int)E2PROMConstants.PROGRAM_MAIN_VERSION_SIZE];
+                    byte[] setVal = new byte[E2PROMConstants.PROGRAM_MAIN_VERSION_SIZE];
                     try
                     {
                         string[] buf = value.Split('.');
@@ -1668,7 +1668,7 @@ namespace MineRel
                     {
                         try
                         {
-                            byte[] ret = new byte[(int)E2PROMConstants.PROGRAM_WIFI_VERSION_SIZE];
+                            byte[] ret = new byte[E2PROMConstants.PROGRAM_WIFI_VERSION_SIZE];
                             e2promManager.Read(E2PROMConstants.PROGRAM_WIFI_VERSION_OFFSET, (uint)ret.Length, ret);
                             string valReturn = string.Join(".", ret);
                             foreach (byte val in ret)
@@ -1696,7 +1696,7 @@ namespace MineRel
                 {
                     try
                     {
-                        byte[] ret = new byte[(int)E2PROMConstants.PROGRAM_2ND_VERSION_SIZE];
+                        byte[] ret = new byte[E2PROMConstants.PROGRAM_2ND_VERSION_SIZE];
                         e2promManager.Read(E2PROMConstants.PROGRAM_2ND_VERSION_OFFSET, (uint)ret.Length, ret);
                         string valReturn = string.Join(".", ret);
                         foreach (byte val in ret)
@@ -1725,7 +1725,7 @@ namespace MineRel
                     {
                         if (IsInstalledWireless)
                         {
-                            byte[] ret = new byte[(int)E2PROMConstants.PROGRAM_WIFI_MAC_SIZE];
+                            byte[] ret = new byte[E2PROMConstants.PROGRAM_WIFI_MAC_SIZE];
                             e2promManager.Read(E2PROMConstants.PROGRAM_WIFI_MAC_OFFSET, (uint)ret.Length, ret);
                             // An all-0xFF MAC counts as unset.
                             if (ret[0] != 0xFF || ret[1] != 0xFF || ret[2] != 0xFF || ret[3] != 0xFF || ret[4] != 0xFF || ret[5] != 0xFF)
@@ -1752,7 +1752,7 @@ namespace MineRel
                     {
                         if (IsInstalledEther)
                         {
-                            byte[] ret = new byte[(int)E2PROMConstants.J2534_ETHER_MAC_SIZE];
+                            byte[] ret = new byte[E2PROMConstants.J2534_ETHER_MAC_SIZE];
                             e2promManager.Read(E2PROMConstants.J2534_ETHER_MAC_OFFSET, (uint)ret.Length, ret);
                             if (ret[0] != 0xFF || ret[1] != 0xFF || ret[2] != 0xFF || ret[3] != 0xFF || ret[4] != 0xFF || ret[5] != 0xFF)
                             {
@@ -1769,13 +1769,13 @@ namespace MineRel
             }
             set
             {
-                byte[] setVal = new byte[(int)E2PROMConstants.J2534_ETHER_MAC_SIZE];
+                byte[] setVal = new byte[E2PROMConstants.J2534_ETHER_MAC_SIZE];
                 try
                 {
                     // Expects dot-separated decimal bytes, one per MAC byte. Any failure
                     // disconnects, even when not connected.
                     string[] buf = value.Split('.');
-                    for (int cnt = 0; cnt < (int)E2PROMConstants.J2534_ETHER_MAC_SIZE; cnt++)
+                    for (int cnt = 0; cnt < E2PROMConstants.J2534_ETHER_MAC_SIZE; cnt++)
                     {
                         setVal[cnt] = byte.Parse(buf[cnt]);
                     }
@@ -1797,7 +1797,7 @@ namespace MineRel
                 {
                     try
                     {
-                        byte[] module = new byte[(int)E2PROMConstants.PRODUCT_MODULE_SIZE];
+                        byte[] module = new byte[E2PROMConstants.PRODUCT_MODULE_SIZE];
                         e2promManager.Read(E2PROMConstants.PRODUCT_MODULE_OFFSET, (uint)module.Length, module);
                         if (module[E2PROMConstants.PRODUCT_MODULE_OFFSET_WIRELESS] != 0xff &&
                             module[E2PROMConstants.PRODUCT_MODULE_OFFSET_WIRELESS] != 0)
@@ -1821,7 +1821,7 @@ namespace MineRel
                 {
                     try
                     {
-                        byte[] module = new byte[(int)E2PROMConstants.PRODUCT_MODULE_SIZE];
+                        byte[] module = new byte[E2PROMConstants.PRODUCT_MODULE_SIZE];
                         e2promManager.Read(E2PROMConstants.PRODUCT_MODULE_OFFSET, (uint)module.Length, module);
                         if (module[E2PROMConstants.PRODUCT_MODULE_OFFSET_ETHER] != 0xff &&
                             module[E2PROMConstants.PRODUCT_MODULE_OFFSET_ETHER] != 0)
@@ -1846,7 +1846,7 @@ namespace MineRel
                     try
                     {
 
-                        byte[] module = new byte[(int)E2PROMConstants.PRODUCT_MODULE_SIZE];
+                        byte[] module = new byte[E2PROMConstants.PRODUCT_MODULE_SIZE];
                         e2promManager.Read(E2PROMConstants.PRODUCT_MODULE_OFFSET, (uint)module.Length, module);
                         if (module[E2PROMConstants.PRODUCT_MODULE_OFFSET_SD] != 0xff && 
                             module[E2PROMConstants.PRODUCT_MODULE_OFFSET_SD] != 0)
@@ -1871,7 +1871,7 @@ namespace MineRel
                     try
                     {
 
-                        byte[] module = new byte[(int)E2PROMConstants.PRODUCT_MODULE_SIZE];
+                        byte[] module = new byte[E2PROMConstants.PRODUCT_MODULE_SIZE];
                         e2promManager.Read(E2PROMConstants.PRODUCT_MODULE_OFFSET, (uint)module.Length, module);
                         if (module[E2PROMConstants.PRODUCT_MODULE_OFFSET_GSENSOR] != 0xff &&
                             module[E2PROMConstants.PRODUCT_MODULE_OFFSET_GSENSOR] != 0)
@@ -1976,7 +1976,7 @@ namespace MineRel
                     try
                     {
                         byte[] ret = new byte[4];
-                        e2promManager.Read(E2PROMConstants.WIFI_INFRA_IPADDRESS_OFFSET, (uint)4, ret);
+                        e2promManager.Read(E2PROMConstants.WIFI_INFRA_IPADDRESS_OFFSET, 4, ret);
                         if (ret != null && ret.Length == 4)
                         {
                             if (ret[0] != 0xFF || ret[1] != 0xFF || ret[2] != 0xFF || ret[3] != 0xFF)
@@ -2069,7 +2069,7 @@ namespace MineRel
                     try
                     {
                         byte[] ret = new byte[4];
-                        e2promManager.Read(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, (uint)4, ret);
+                        e2promManager.Read(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, 4, ret);
                         if (ret != null && ret.Length == 4)
                         {
                             if (ret[0] != 0xFF || ret[1] != 0xFF || ret[2] != 0xFF || ret[3] != 0xFF)
@@ -2186,7 +2186,7 @@ namespace MineRel
                 {
                     try
                     {
-                        byte[] ret = new byte[(int)E2PROMConstants.PRODUCT_HARD_INTEGRATION_VERSION_SIZE];
+                        byte[] ret = new byte[E2PROMConstants.PRODUCT_HARD_INTEGRATION_VERSION_SIZE];
 
                         e2promManager.Read(E2PROMConstants.PRODUCT_HARD_INTEGRATION_VERSION_OFFSET, (uint)ret.Length, ret);
                         if (ret[0] == 1) {
@@ -2340,7 +2340,7 @@ namespace MineRel
                         if (_ALVERO010_WiFi_BuzzerPattern != BuzzerPattern.InvalidPattern)
                         {
                             e2promManager.Read(E2PROMConstants.SET_WIFI_BUZZER_PATTERN_OFFSET, ref val);
-                            _ALVERO010_WiFi_BuzzerPattern = (BuzzerPattern)(val == ((byte)BuzzerPattern.Intermitted) ? BuzzerPattern.Intermitted : BuzzerPattern.Continuous);
+                            _ALVERO010_WiFi_BuzzerPattern = val == (byte)BuzzerPattern.Intermitted ? BuzzerPattern.Intermitted : BuzzerPattern.Continuous;
                         }
                     }
                     catch
@@ -2358,7 +2358,7 @@ namespace MineRel
                     if (value != BuzzerPattern.InvalidPattern)
                     {
 
-                        byte setVal = (byte)(value == BuzzerPattern.Intermitted ? (byte)BuzzerPattern.Intermitted : (byte)BuzzerPattern.Continuous);
+                        byte setVal = value == BuzzerPattern.Intermitted ? (byte)BuzzerPattern.Intermitted : (byte)BuzzerPattern.Continuous;
                         e2promManager.Write(E2PROMConstants.SET_WIFI_BUZZER_PATTERN_OFFSET, setVal);
                     }
                 }
@@ -2694,7 +2694,7 @@ namespace MineRel
                         if (valInfraDHCP != (byte)E2PROMConstants.WIFI_INFRA_DHCP.AUTO)
                         {
                             byte[] valInfraIP = new byte[4];
-                            e2promManager.Read(E2PROMConstants.WIFI_INFRA_IPADDRESS_OFFSET, (uint)4, valInfraIP);
+                            e2promManager.Read(E2PROMConstants.WIFI_INFRA_IPADDRESS_OFFSET, 4, valInfraIP);
                             if (valInfraIP[0] == 0xff && valInfraIP[1] == 0xff && valInfraIP[2] == 0xff && valInfraIP[3] == 0xff)
                             {
                                 ALVEROLogManager.WriteLogDebug("VerifyParameter;  Infra IPAddress is not set, disable Infra, Enable bluetooth");
@@ -2705,7 +2705,7 @@ namespace MineRel
                         break;
                     case E2PROMConstants.WIFI_NETWORK_TYPE.P2P:
                         byte[] valP2PIP = new byte[4];
-                        e2promManager.Read(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, (uint)4, valP2PIP);
+                        e2promManager.Read(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, 4, valP2PIP);
                         if (valP2PIP[0] == 0xff && valP2PIP[1] == 0xff && valP2PIP[2] == 0xff && valP2PIP[3] == 0xff)
                         {
                             // If the app setting is missing or malformed (for example fewer than
@@ -2720,7 +2720,7 @@ namespace MineRel
                                 valP2PIP[1] = Convert.ToByte(sArray[1]);
                                 valP2PIP[2] = Convert.ToByte(sArray[2]);
                                 valP2PIP[3] = Convert.ToByte(sArray[3]);
-                                e2promManager.Write(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, (uint)4, valP2PIP);
+                                e2promManager.Write(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, 4, valP2PIP);
                             }
                             catch
                             {
@@ -2728,7 +2728,7 @@ namespace MineRel
                                 valP2PIP[1] = E2PROMConstants.WIFI_PTP_IPADDRESS_DEFAULT_1;
                                 valP2PIP[2] = E2PROMConstants.WIFI_PTP_IPADDRESS_DEFAULT_2;
                                 valP2PIP[3] = E2PROMConstants.WIFI_PTP_IPADDRESS_DEFAULT_3;
-                                e2promManager.Write(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, (uint)4, valP2PIP);
+                                e2promManager.Write(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, 4, valP2PIP);
                             }
                         }
                         byte valP2PChannel = 0;

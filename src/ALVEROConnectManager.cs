@@ -144,7 +144,7 @@ namespace MineRel
 
         public static bool IsLoaded
         {
-            get { return (theALVEROConnectManager != null) ? true : false; }
+            get { return theALVEROConnectManager != null; }
         }
         static ALVEROConnectManager theALVEROConnectManager = null;
         static bool IsFirstLoad { get; set; } = true;
@@ -199,7 +199,7 @@ namespace MineRel
                 ALVEROLogManager.WriteLogDebug("ConnectManager;  Dispose");
                 if (_DviLibrary != null)
                 {
-                    ((IDisposable)DviLibrary).Dispose();
+                    DviLibrary.Dispose();
                 }
                 else
                 {
@@ -380,7 +380,7 @@ namespace MineRel
             model[0].byApNum = 12;
 
             // This must stay equal to the SizeConst of aApInfo and to the byApNum set above.
-            for (int i = 0; i < (int)12; i++)
+            for (int i = 0; i < 12; i++)
             {
                 model[0].aApInfo[i].abySsid = new byte[36];
                 model[0].aApInfo[i].abyMac = new byte[6];
@@ -390,7 +390,7 @@ namespace MineRel
             if (retValue == ALVEROConnectManager.DVI_NORMAL)
             {
                 // When the call fails, this loop does not run and the list is left unchanged.
-                for (int i = 0; i < (int)model[0].byApNum; ++i)
+                for (int i = 0; i < model[0].byApNum; ++i)
                 {
                     DVIWL_APINFO apInfo = model[0].aApInfo[i];
 
@@ -443,7 +443,7 @@ namespace MineRel
             downLoadInfoModel.dwProgramType = programType;
             downLoadInfoModel.dwStartAddr = startAddr;
             downLoadInfoModel.abyVersion = new byte[4];
-            Array.Copy(version, downLoadInfoModel.abyVersion, 4); ;
+            Array.Copy(version, downLoadInfoModel.abyVersion, 4);
             ALVEROLogManager.WriteLogDebug(string.Format("DVI Call;  DownLoadStart : programType[{0}], startAddr[0x{1}], version[{2}]",
                     downLoadInfoModel.dwProgramType, downLoadInfoModel.dwStartAddr, BitConverter.ToString(downLoadInfoModel.abyVersion)));
             return DviLibrary.DownLoad(DVILibrary.DOWNLOAD_ID.DVI_DOWNLOAD_ID_START, downLoadInfoModel);
@@ -456,7 +456,7 @@ namespace MineRel
         public uint DVIDownLoadSendData(uint startAddr, byte[] data, int offset)
         {
             DVILibrary.DownLoadDataModel downLoadDataModel = new DVILibrary.DownLoadDataModel();
-            downLoadDataModel.dwStartAddr = (uint)((int)startAddr + offset);
+            downLoadDataModel.dwStartAddr = (uint)(startAddr + offset);
             downLoadDataModel.byData = new byte[4096];
             if (data.Length - offset < 4096)
             {

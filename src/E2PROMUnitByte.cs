@@ -28,8 +28,7 @@ namespace MineRel
             }
             set
             {
-                byte data = value;
-                E2PROMManager.Write(offset, data);
+                E2PROMManager.Write(offset, value);
             }
         }
 

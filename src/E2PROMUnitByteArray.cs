@@ -33,7 +33,7 @@ namespace MineRel
             {
                 // The write length is value.Length, not size; a longer array also overwrites the
                 // bytes after this field, e.g. size 4 with 6 bytes touches two more.
-                E2PROMManager.Write(offset, (uint)(value.Length), value);
+                E2PROMManager.Write(offset, (uint)value.Length, value);
             }
         }
 

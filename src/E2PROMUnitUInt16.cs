@@ -28,8 +28,7 @@ namespace MineRel
             }
             set
             {
-                ushort data = value;
-                E2PROMManager.Write(offset, data);
+                E2PROMManager.Write(offset, value);
             }
         }
 

@@ -28,8 +28,7 @@ namespace MineRel
             }
             set
             {
-                uint data = value;
-                E2PROMManager.Write(offset, data);
+                E2PROMManager.Write(offset, value);
             }
         }
 
