@@ -399,7 +399,7 @@ namespace MineRel
             byte[] wifiVer = new byte[4];
             byte[] mainVer = new byte[4];
 
-            Read(E2PROMConstants.PROGRAM_2ND_VERSION_OFFSET, 4, secondVer);
+            Read(E2PROMConstants.PROGRAM_2ND_VERSION_OFFSET, E2PROMConstants.PROGRAM_2ND_VERSION_SIZE, secondVer);
             if (secondVer[0] == 0xff || secondVer[1] == 0xff || secondVer[2] == 0xff || secondVer[3] == 0xff)
             {
                 if (!(secondVer[0] == 0xff && secondVer[1] == 0xff && secondVer[2] == 0xff && secondVer[3] == 0xff))
@@ -408,10 +408,10 @@ namespace MineRel
                     secondVer[1] = 0xff;
                     secondVer[2] = 0xff;
                     secondVer[3] = 0xff;
-                    Write(E2PROMConstants.PROGRAM_2ND_VERSION_OFFSET, 4, secondVer);
+                    Write(E2PROMConstants.PROGRAM_2ND_VERSION_OFFSET, E2PROMConstants.PROGRAM_2ND_VERSION_SIZE, secondVer);
                 }
             }
-            Read(E2PROMConstants.PROGRAM_WIFI_VERSION_OFFSET, 4, wifiVer);
+            Read(E2PROMConstants.PROGRAM_WIFI_VERSION_OFFSET, E2PROMConstants.PROGRAM_WIFI_VERSION_SIZE, wifiVer);
             if (wifiVer[0] == 0xff || wifiVer[1] == 0xff || wifiVer[2] == 0xff || wifiVer[3] == 0xff)
             {
                 if (!(wifiVer[0] == 0xff && wifiVer[1] == 0xff && wifiVer[2] == 0xff && wifiVer[3] == 0xff))
@@ -420,10 +420,10 @@ namespace MineRel
                     wifiVer[1] = 0xff;
                     wifiVer[2] = 0xff;
                     wifiVer[3] = 0xff;
-                    Write(E2PROMConstants.PROGRAM_WIFI_VERSION_OFFSET, 4, wifiVer);
+                    Write(E2PROMConstants.PROGRAM_WIFI_VERSION_OFFSET, E2PROMConstants.PROGRAM_WIFI_VERSION_SIZE, wifiVer);
                 }
             }
-            Read(E2PROMConstants.PROGRAM_MAIN_VERSION_OFFSET, 4, mainVer);
+            Read(E2PROMConstants.PROGRAM_MAIN_VERSION_OFFSET, E2PROMConstants.PROGRAM_MAIN_VERSION_SIZE, mainVer);
             if (mainVer[0] == 0xff || mainVer[1] == 0xff || mainVer[2] == 0xff || mainVer[3] == 0xff)
             {
                 if (!(mainVer[0] == 0xff && mainVer[1] == 0xff && mainVer[2] == 0xff && mainVer[3] == 0xff))
@@ -432,7 +432,7 @@ namespace MineRel
                     mainVer[1] = 0xff;
                     mainVer[2] = 0xff;
                     mainVer[3] = 0xff;
-                    Write(E2PROMConstants.PROGRAM_MAIN_VERSION_OFFSET, 4, mainVer);
+                    Write(E2PROMConstants.PROGRAM_MAIN_VERSION_OFFSET, E2PROMConstants.PROGRAM_MAIN_VERSION_SIZE, mainVer);
                 }
             }
 
@@ -450,14 +450,14 @@ namespace MineRel
         {
             byte[] secondVer = new byte[4];
 
-            Read(E2PROMConstants.PROGRAM_2ND_VERSION_OFFSET, 4, secondVer);
+            Read(E2PROMConstants.PROGRAM_2ND_VERSION_OFFSET, E2PROMConstants.PROGRAM_2ND_VERSION_SIZE, secondVer);
 
             secondVer[0] = 0xff;
             secondVer[1] = 0xff;
             secondVer[2] = 0xff;
             secondVer[3] = 0xff;
 
-            Write(E2PROMConstants.PROGRAM_2ND_VERSION_OFFSET, 4, secondVer);
+            Write(E2PROMConstants.PROGRAM_2ND_VERSION_OFFSET, E2PROMConstants.PROGRAM_2ND_VERSION_SIZE, secondVer);
 
             Flush();
 
@@ -468,14 +468,14 @@ namespace MineRel
         {
             byte[] secondStart = new byte[4];
 
-            Read(E2PROMConstants.PROGRAM_2ND_START_OFFSET, 4, secondStart);
+            Read(E2PROMConstants.PROGRAM_2ND_START_OFFSET, E2PROMConstants.PROGRAM_2ND_START_SIZE, secondStart);
 
             secondStart[0] = 0xff;
             secondStart[1] = 0xff;
             secondStart[2] = 0xff;
             secondStart[3] = 0xff;
 
-            Write(E2PROMConstants.PROGRAM_2ND_START_OFFSET, 4, secondStart);
+            Write(E2PROMConstants.PROGRAM_2ND_START_OFFSET, E2PROMConstants.PROGRAM_2ND_START_SIZE, secondStart);
 
             Flush();
 
