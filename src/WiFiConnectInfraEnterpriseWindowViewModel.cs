@@ -145,12 +145,12 @@ namespace MineRel
             // WIFI_INFRA_EP_PW_SIZE bytes is stored so the field keeps its fixed size.
             if (pw == null)
             {
-                var tmp = new byte[ (int)E2PROMConstants.WIFI_INFRA_EP_PW_SIZE ];
+                var emptyPassword = new byte[ E2PROMConstants.WIFI_INFRA_EP_PW_SIZE ];
                 for (uint i = 0; i < E2PROMConstants.WIFI_INFRA_EP_PW_SIZE; i++)
                 {
-                    tmp[i] = 0;
+                    emptyPassword[i] = 0;
                 }
-                (model as WiFiInfraModel).EAP_Password = tmp;
+                (model as WiFiInfraModel).EAP_Password = emptyPassword;
             }
             else
             {

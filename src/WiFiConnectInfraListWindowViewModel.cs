@@ -166,12 +166,12 @@ namespace MineRel
         /// </summary>
         private void OnChanged_DetecedAccessPointList(object sender, PropertyChangedEventArgs e)
         {
-            List<WiFiAccessPointItemViewModel> tmp = new List<WiFiAccessPointItemViewModel>();
+            List<WiFiAccessPointItemViewModel> itemList = new List<WiFiAccessPointItemViewModel>();
             // The scan list is rebuilt from scratch on each update; in the North American region
             // entries whose low-band channel is "12" or "13" are left out.
-            foreach (WiFiAccessPointModel obj in WiFiInfraModel.DetectedAccessPointList)
+            foreach (WiFiAccessPointModel accessPoint in WiFiInfraModel.DetectedAccessPointList)
             {
-                WiFiAccessPointItemViewModel scanCHName = new WiFiAccessPointItemViewModel(obj);
+                WiFiAccessPointItemViewModel scanCHName = new WiFiAccessPointItemViewModel(accessPoint);
                 scanCHName.ScanFrequencyHigh_Visible = WiFiInfraModel.ALVERO010Model.IsWiFi5GSupport;
                 scanCHName.ScanFrequencyLow_Visible = true;
                 if ((WiFiInfraModel.ALVERO010Model.ALVERO010WiFiRegionKind == WiFiRegionKind.NORTH_AMERICA) 
@@ -180,7 +180,7 @@ namespace MineRel
                 }
                 else
                 {
-                    tmp.Add(scanCHName);
+                    itemList.Add(scanCHName);
                 }                
             }
 
@@ -192,9 +192,9 @@ namespace MineRel
             AcsPointItem.ScanFrequencyLow_Visible = false;
             // Added last, so the "other network" choice always sits at the end of the list, even
             // when the scan found nothing.
-            tmp.Add(AcsPointItem);
+            itemList.Add(AcsPointItem);
 
-            AccessPointScanResult = tmp;
+            AccessPointScanResult = itemList;
             // A finished list hides the waiting label whatever RunState currently says.
             AccessPointListWaitLabel_Visible = false;
         }

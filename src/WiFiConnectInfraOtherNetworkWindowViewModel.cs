@@ -449,20 +449,20 @@ namespace MineRel
                 if (iv == null) { return false; }
                 byte[] pw;
                 byte[] id;
-                string tmp = OtherNetworkEnterpriseInputPassword;
+                string password = OtherNetworkEnterpriseInputPassword;
                 // Both strings get a NUL terminator before encryption. For example, "user" is
                 // encrypted as the five bytes "user\0".
-                if (!tmp.EndsWith("\0"))
+                if (!password.EndsWith("\0"))
                 {
-                    tmp += "\0";
+                    password += "\0";
                 }
-               string tmp2 = OtherNetworkEnterpriseInputID;
-                if (!tmp2.EndsWith("\0"))
+               string userId = OtherNetworkEnterpriseInputID;
+                if (!userId.EndsWith("\0"))
                 {
-                    tmp2 += "\0";
+                    userId += "\0";
                 }
-                id = EncryptManager.EncryptByteArray(System.Text.Encoding.UTF8.GetBytes(tmp2), iv);
-                pw = EncryptManager.EncryptByteArray(System.Text.Encoding.UTF8.GetBytes(tmp), iv);
+                id = EncryptManager.EncryptByteArray(System.Text.Encoding.UTF8.GetBytes(userId), iv);
+                pw = EncryptManager.EncryptByteArray(System.Text.Encoding.UTF8.GetBytes(password), iv);
 
                 // If ID encryption fails, the method leaves after the IP and SSID fields were
                 // already written but before any credential is stored.
@@ -470,12 +470,12 @@ namespace MineRel
                 (model as WiFiInfraModel).EAP_ID = id;
                 if (pw == null)
                 {
-                    var pwTmp = new byte[(int)E2PROMConstants.WIFI_INFRA_EP_PW_SIZE];
+                    var emptyPassword = new byte[E2PROMConstants.WIFI_INFRA_EP_PW_SIZE];
                     for (uint i1 = 0; i1 < E2PROMConstants.WIFI_INFRA_EP_PW_SIZE; i1++)
                     {
-                        pwTmp[i1] = 0;
+                        emptyPassword[i1] = 0;
                     }
-                    (model as WiFiInfraModel).EAP_Password = pwTmp;
+                    (model as WiFiInfraModel).EAP_Password = emptyPassword;
                 }
                 else
                 {

@@ -127,10 +127,10 @@ namespace MineRel
                 if (value >= 0 && value < ComboBoxItemSource_Channel.Count)
                 {
                     /// 文字列の/で分割した最初の値を入れる。Chの文字列を切り捨てる。
-                    String[] array = ComboBoxItemSource_Channel[value].Split(' ');
+                    String[] channelParts = ComboBoxItemSource_Channel[value].Split(' ');
                     // Only the text before the first space is parsed: "11 Ch" becomes 11. An entry
                     // with no number at the start throws here.
-                    Channel = Int32.Parse(array[0]);
+                    Channel = Int32.Parse(channelParts[0]);
                 }
 
                 ((WiFiPTPModel)model).ChannelIndex = value;
@@ -247,7 +247,7 @@ namespace MineRel
             {
                 // The state comes only from the model's DHCP value; any value other than AUTO
                 // reads as false.
-                return ((WiFiPTPModel)model).DHCP == E2PROMConstants.WIFI_INFRA_DHCP.AUTO ? true : false;
+                return ((WiFiPTPModel)model).DHCP == E2PROMConstants.WIFI_INFRA_DHCP.AUTO;
             }
             set
             {

@@ -34,16 +34,16 @@ namespace MineRel
 
             // Shows only one of the two overlapping input boxes, chosen by the check box state,
             // and seeds that box from the view model's Password.
-            if ((((CheckBox)FindName("PTPOpenPW")) as CheckBox).IsChecked == true)
+            if (((CheckBox)FindName("PTPOpenPW")).IsChecked == true)
             {
-                TextBox tb = (FindName("PTPInputPWUnCoverered")) as TextBox;
+                TextBox tb = FindName("PTPInputPWUnCoverered") as TextBox;
                 tb.Text = WiFiConnectPTPWindowViewModel.Password;
                 ((PasswordBox)FindName("PTPInputPW")).Visibility = Visibility.Hidden;
                 tb.Visibility = Visibility.Visible;
             }
             else
             {
-                PasswordBox pwb = (FindName("PTPInputPW")) as PasswordBox;
+                PasswordBox pwb = FindName("PTPInputPW") as PasswordBox;
                 pwb.Password = WiFiConnectPTPWindowViewModel.Password;
                 ((TextBox)FindName("PTPInputPWUnCoverered")).Visibility = Visibility.Hidden;
                 pwb.Visibility = Visibility.Visible;
@@ -87,14 +87,14 @@ namespace MineRel
         {
             // Reads from whichever box is visible, so the stored Password matches what the user
             // sees when OK is pressed.
-            if ((((CheckBox)FindName("PTPOpenPW")) as CheckBox).IsChecked == true)
+            if (((CheckBox)FindName("PTPOpenPW")).IsChecked == true)
             {
-                TextBox tb = (FindName("PTPInputPWUnCoverered")) as TextBox;
+                TextBox tb = FindName("PTPInputPWUnCoverered") as TextBox;
                 WiFiConnectPTPWindowViewModel.Password = tb.Text;
             }
             else
             {
-                PasswordBox pwb = (FindName("PTPInputPW")) as PasswordBox;
+                PasswordBox pwb = FindName("PTPInputPW") as PasswordBox;
                 WiFiConnectPTPWindowViewModel.Password = pwb.Password;
             }
 
@@ -120,14 +120,14 @@ namespace MineRel
         /// </summary>
         private void PTPInputPW_PasswordChanged(object sender, RoutedEventArgs e)
         {
-            if ((((CheckBox)FindName("PTPOpenPW")) as CheckBox).IsChecked == true)
+            if (((CheckBox)FindName("PTPOpenPW")).IsChecked == true)
             {
-                TextBox tb = (FindName("PTPInputPWUnCoverered")) as TextBox;
+                TextBox tb = FindName("PTPInputPWUnCoverered") as TextBox;
                 WiFiConnectPTPWindowViewModel.Password = tb.Text;
             }
             else
             {
-                PasswordBox pwb = (FindName("PTPInputPW")) as PasswordBox;
+                PasswordBox pwb = FindName("PTPInputPW") as PasswordBox;
                 WiFiConnectPTPWindowViewModel.Password = pwb.Password;
             }
         }

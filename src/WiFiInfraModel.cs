@@ -74,12 +74,12 @@ namespace MineRel
         {
             get => _Password.Value.TrimEnd('\0'); set
             {
-                var tmp = value;
+                var terminated = value;
                 if (!value.EndsWith("\0"))
                 {
-                    tmp += "\0";
+                    terminated += "\0";
                 }
-                _Password.Value = tmp;
+                _Password.Value = terminated;
             }
         }
         public byte[] IPAddress { get => _IPAddress.Value; set => _IPAddress.Value = value; }

@@ -205,8 +205,7 @@ namespace MineRel
                 }
                 set
                 {
-                    byte wByte = (byte)value;
-                    Manager.Write(E2PROMConstants.WIFI_PEER2PEER_AUTH_OFFSET, wByte);
+                    Manager.Write(E2PROMConstants.WIFI_PEER2PEER_AUTH_OFFSET, (byte)value);
                 }
             }
             public E2PROMConstants.WIFI_INFRA_DHCP DHCP
@@ -220,8 +219,7 @@ namespace MineRel
                 }
                 set
                 {
-                    byte wByte = (byte)value;
-                    Manager.Write(E2PROMConstants.WIFI_PEER2PEER_DHCP_OFFSET, wByte);   
+                    Manager.Write(E2PROMConstants.WIFI_PEER2PEER_DHCP_OFFSET, (byte)value);
                 }
             }
             public string SSID
@@ -243,13 +241,12 @@ namespace MineRel
                 {
                     byte channel = 0;
                     Manager.Read(E2PROMConstants.WIFI_PEER2PEER_CH_OFFSET, ref channel);
-                    return (int) channel;
+                    return channel;
                 }
                 set
                 {
                     // The channel is stored in one byte. All the listed channels, up to 165, fit.
-                    byte channel = (byte)value;
-                    Manager.Write(E2PROMConstants.WIFI_PEER2PEER_CH_OFFSET, channel);
+                    Manager.Write(E2PROMConstants.WIFI_PEER2PEER_CH_OFFSET, (byte)value);
                 }
             }
             public string Password
@@ -289,7 +286,7 @@ namespace MineRel
                     
                     try
                     {
-                        Manager.Read(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, (UInt32)4, buffAry);
+                        Manager.Read(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, 4, buffAry);
                         if ((buffAry != null) || (buffAry.Length == 4))
                         {
                             _IPAdress[0] = buffAry[0];
@@ -307,7 +304,7 @@ namespace MineRel
                     
                     try
                     {
-                        Manager.Write(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, (UInt32)4, value);
+                        Manager.Write(E2PROMConstants.WIFI_P2P_IPADDRESS_OFFSET, 4, value);
                     }
                     catch { throw; }
                 }
@@ -321,7 +318,7 @@ namespace MineRel
                     byte[] buffAry = new byte[4];
                     try
                     {
-                        Manager.Read(E2PROMConstants.WIFI_P2P_NETMASK_OFFSET, (UInt32)4, buffAry);
+                        Manager.Read(E2PROMConstants.WIFI_P2P_NETMASK_OFFSET, 4, buffAry);
                         if ((buffAry != null) || (buffAry.Length == 4))
                         {
                             _SubNetMask[0] = buffAry[0];
@@ -338,7 +335,7 @@ namespace MineRel
                 {
                     try
                     {
-                        Manager.Write(E2PROMConstants.WIFI_P2P_NETMASK_OFFSET, (UInt32)4, value);
+                        Manager.Write(E2PROMConstants.WIFI_P2P_NETMASK_OFFSET, 4, value);
                     }
                     catch { throw; }
 
