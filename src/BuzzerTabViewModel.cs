@@ -566,7 +566,7 @@ namespace MineRel
                 return hz + "Hz";
             }
 
-            return ((double)hz / (double)1000) + "kHz";
+            return ((double)hz / 1000) + "kHz";
         }
 
         /// <summary>
@@ -665,8 +665,8 @@ namespace MineRel
 		public override void ReflectViewModelLabel()
         {
             /// ComboBox 변경문제해결을 위해 보관
-            int tmp = BuzzerFrequencyIndex;
-            int tmp2 = BuzzerPatternIndex;
+            int savedFrequencyIndex = BuzzerFrequencyIndex;
+            int savedPatternIndex = BuzzerPatternIndex;
 
             LabelManager.BindLanguageViewModel(this);
 
@@ -689,13 +689,13 @@ namespace MineRel
 
             // Writing the saved index back also pushes it to the model again when it is 0 or
             // above.
-            BuzzerFrequencyIndex = tmp;
-            BuzzerPatternIndex = tmp2;
+            BuzzerFrequencyIndex = savedFrequencyIndex;
+            BuzzerPatternIndex = savedPatternIndex;
 
 
             /// ComboBox 변경문제해결을 위해 보관
-            tmp = WiFi_BuzzerFrequencyIndex;
-            tmp2 = WiFi_BuzzerPatternIndex;
+            savedFrequencyIndex = WiFi_BuzzerFrequencyIndex;
+            savedPatternIndex = WiFi_BuzzerPatternIndex;
 
             /// ComboBox(Frequency)의 ItemsSource 준비
             HzHigh = ((ALVERO010Model)model).WiFi_BuzzerFrequencyLevelDict[BuzzerFrequencyLevel.High];
@@ -714,8 +714,8 @@ namespace MineRel
             OnPropertyChanged("WiFi_BuzzerFrequencyItemsSource");
             OnPropertyChanged("WiFi_BuzzerPatternItemsSource");
 
-            WiFi_BuzzerFrequencyIndex = tmp;
-            WiFi_BuzzerPatternIndex = tmp2;
+            WiFi_BuzzerFrequencyIndex = savedFrequencyIndex;
+            WiFi_BuzzerPatternIndex = savedPatternIndex;
 
             // The index setters above set IsInputChanged, so this runs last. A language refresh
             // should not count as a user edit.

@@ -453,7 +453,7 @@ namespace MineRel
         {
             get
             {
-                if (model.GSensorSensitive == (int)MineRel.GSensorTabViewModel.GsensorRadioWakeUpSensitive.OFF)
+                if (model.GSensorSensitive == (int)GsensorRadioWakeUpSensitive.OFF)
                 {
                     return true;
                 }
@@ -468,7 +468,7 @@ namespace MineRel
                 // button being deselected is ignored, so it does not overwrite the new value.
                 if (true == value)
                 {
-                    model.GSensorSensitive = (int)MineRel.GSensorTabViewModel.GsensorRadioWakeUpSensitive.OFF;                    
+                    model.GSensorSensitive = (int)GsensorRadioWakeUpSensitive.OFF;                    
                     
                     model.SettingValueChange();
                 }
@@ -481,7 +481,7 @@ namespace MineRel
         {
             get
             {
-                if (model.GSensorSensitive == (int)MineRel.GSensorTabViewModel.GsensorRadioWakeUpSensitive.Low)
+                if (model.GSensorSensitive == (int)GsensorRadioWakeUpSensitive.Low)
                 {
                     return true;
                 }
@@ -494,7 +494,7 @@ namespace MineRel
             {
                 if (true == value)
                 {
-                    model.GSensorSensitive = (int)MineRel.GSensorTabViewModel.GsensorRadioWakeUpSensitive.Low;                    
+                    model.GSensorSensitive = (int)GsensorRadioWakeUpSensitive.Low;                    
                     
                     model.SettingValueChange();
                 }
@@ -507,7 +507,7 @@ namespace MineRel
         {
             get
             {
-                if (model.GSensorSensitive == (int)MineRel.GSensorTabViewModel.GsensorRadioWakeUpSensitive.Middle)
+                if (model.GSensorSensitive == (int)GsensorRadioWakeUpSensitive.Middle)
                 {
                     return true;
                 }
@@ -520,7 +520,7 @@ namespace MineRel
             {
                 if (true == value)
                 {
-                    model.GSensorSensitive = (int)MineRel.GSensorTabViewModel.GsensorRadioWakeUpSensitive.Middle;                    
+                    model.GSensorSensitive = (int)GsensorRadioWakeUpSensitive.Middle;                    
                     
                     model.SettingValueChange();
                 }
@@ -533,7 +533,7 @@ namespace MineRel
         {
             get
             {
-                if (model.GSensorSensitive == (int)MineRel.GSensorTabViewModel.GsensorRadioWakeUpSensitive.High)
+                if (model.GSensorSensitive == (int)GsensorRadioWakeUpSensitive.High)
                 {
                     return true;
                 }
@@ -546,7 +546,7 @@ namespace MineRel
             {
                 if (true == value)
                 {
-                    model.GSensorSensitive = (int)MineRel.GSensorTabViewModel.GsensorRadioWakeUpSensitive.High;                    
+                    model.GSensorSensitive = (int)GsensorRadioWakeUpSensitive.High;                    
                     
                     model.SettingValueChange();
                 }

@@ -179,8 +179,7 @@ namespace MineRel
                 string languageName = model.LanguageName;
                 if (value == -1)
                 {
-                    string defaultlanguageName = ConfigurationManager.AppSettings["Language_default"];
-                    model.LanguageName = defaultlanguageName;
+                    model.LanguageName = ConfigurationManager.AppSettings["Language_default"];
                 }
                 else
                 {
@@ -319,8 +318,7 @@ namespace MineRel
             {
                 if (_MainWindowTitle == null)
                 {
-                    var ver = model.InstallerVersion;
-                    _MainWindowTitle = ToolBoxWindowTitle + ver;
+                    _MainWindowTitle = ToolBoxWindowTitle + model.InstallerVersion;
                 }
                 return _MainWindowTitle;
             }
@@ -757,12 +755,12 @@ namespace MineRel
         /// </summary>
         public bool IsTopmost
         {
-            get { return ((model.SelectedTabType != TabType.Home) && (model.SelectedTabType != TabType.Debug)) ? true : false; }
+            get { return (model.SelectedTabType != TabType.Home) && (model.SelectedTabType != TabType.Debug); }
         }
 
         public bool IsToolBox_and_ALVERO010_Connected
         {
-            get { return ((model as ToolBoxModel).ToolBoxState == ToolBoxModel.TOOL_BOX_STATE.OtherAppCommunicating); }
+            get { return (model.ToolBoxState == ToolBoxModel.TOOL_BOX_STATE.OtherAppCommunicating); }
         }
 
         /// <summary>
@@ -889,7 +887,7 @@ namespace MineRel
         /// </summary>
         public void Shutdown()
         {
-            ToolBoxModel toolBoxModel = (ToolBoxModel)this.model;
+            ToolBoxModel toolBoxModel = this.model;
             if (toolBoxModel.ConnectState.ConnectedDevice != null)
             {
                 TaskManager.PushSyncExecTaskQueue(SyncExecTaskName.CLICK_RELEASE_BUTTON, toolBoxModel.ConnectState.ConnectInterface);
@@ -1001,7 +999,7 @@ namespace MineRel
         /// </summary>
         public bool WriteBack(bool retry)
         {
-            ToolBoxModel toolBoxModel = this.model as ToolBoxModel;
+            ToolBoxModel toolBoxModel = this.model;
             if (retry == true)
             {
                 if (toolBoxModel.ALVERO010.Reconnect() != 0)
@@ -1071,7 +1069,7 @@ namespace MineRel
         /// </summary>
         public void RebootAndHome()
         {
-            ToolBoxModel toolBoxModel = this.model as ToolBoxModel;
+            ToolBoxModel toolBoxModel = this.model;
             toolBoxModel.ConnectState.ConnectedDevice.IsConnect = false;
             switch (model.SelectedTabType)
             {
@@ -1102,7 +1100,7 @@ namespace MineRel
         /// </summary>
         public void RebootForSave()
         {
-            ToolBoxModel toolBoxModel = this.model as ToolBoxModel;
+            ToolBoxModel toolBoxModel = this.model;
             if (toolBoxModel.ConnectState.ConnectedDevice != null)
             {
                 toolBoxModel.ConnectState.ConnectedDevice.IsConnect = false;
@@ -1119,7 +1117,7 @@ namespace MineRel
         /// </summary>
         public WiFiConnectInfraListWindowViewModel CreateWifiConnectInfraListWindowViewModel()
         {
-            ToolBoxModel toolBoxModel = this.model as ToolBoxModel;
+            ToolBoxModel toolBoxModel = this.model;
             toolBoxModel.SetSkipCheckConnect(true);
             WiFiInfraModel wiFiInfraModel = toolBoxModel.ALVERO010.CreateWiFiInfraModel();
             wiFiInfraModel.Run();
@@ -1133,12 +1131,12 @@ namespace MineRel
 
         public WiFiConnectPTPWindowViewModel CreateWiFiConnectPTPWindowViewModel()
         {
-            return new WiFiConnectPTPWindowViewModel((this.model as ToolBoxModel).ALVERO010.CreateWiFiPTPModel());
+            return new WiFiConnectPTPWindowViewModel(this.model.ALVERO010.CreateWiFiPTPModel());
         }
 
         public WiFiConnectPTPSettingWindowViewModel CreateWiFiConnectPTPSettingWindowViewModel()
         {
-            return new WiFiConnectPTPSettingWindowViewModel((this.model as ToolBoxModel).ALVERO010.CreateWiFiPTPModel(), IsShowPTPAdvancedSetting);
+            return new WiFiConnectPTPSettingWindowViewModel(this.model.ALVERO010.CreateWiFiPTPModel(), IsShowPTPAdvancedSetting);
         }
 
         /// <summary>
@@ -1146,7 +1144,7 @@ namespace MineRel
         /// </summary>
         public GSensorTestWindowViewModel CreateGSensorTestWindowViewModel()
         {
-            ToolBoxModel toolBoxModel = this.model as ToolBoxModel;
+            ToolBoxModel toolBoxModel = this.model;
             toolBoxModel.SetSkipCheckConnect(true);
             GSensorTestModel gSensorTestModel = toolBoxModel.ALVERO010.CreateGsensorTestModel();
             gSensorTestModel.Run();
@@ -1542,7 +1540,7 @@ namespace MineRel
         /// </summary>
         private void OnChanged_ToolBoxState(object s, PropertyChangedEventArgs e)
         {
-            switch ((model as ToolBoxModel).ToolBoxState)
+            switch (model.ToolBoxState)
             {
                 case ToolBoxModel.TOOL_BOX_STATE.Initialize:
                     IsEnableTabSelect = false;
@@ -1732,7 +1730,7 @@ namespace MineRel
         /// </summary>
         public void Exec_SaveSetting()
         {
-            ToolBoxModel toolBoxModel = this.model as ToolBoxModel;
+            ToolBoxModel toolBoxModel = this.model;
             var errorContents = toolBoxModel.ALVERO010.ValidateForSaveSetting();
             if (errorContents != null)
             {

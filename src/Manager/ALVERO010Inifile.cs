@@ -159,22 +159,15 @@ namespace MineRel.Manager
         {
             // Values are written as read, without calling Verify, so a -1 from a missing key is
             // written out as "-1".
-            string wakeupSettingsHPF = this.WakeUpSettingsHPF.ToString();
-            string wakeupSettingsHPFFreq = this.WakeUpSettingsHPFFreq.ToString();
-            string wakeupSettingsSensitivity = this.WakeUpSettingsSensitivity.ToString();
-            string measurementSettingsHPF = this.MeasurementSettingsHPF.ToString();
-            string measurementSettingsHPFFreq = this.MeasurementSettingsHPFFreq.ToString();
-            string measurementSettingsResolution = this.MeasurementSettingsResolution.ToString();
-            string measurementSettingsMeasurementFreq = this.MeasurementSettingsMeasurementFreq.ToString();
 
             // 書き込まれるのはDST-010側の仕様に合わせている
-            WriteProfileString(WakeupSettings, HPF, wakeupSettingsHPF, InifileSaveFilePath);
-            WriteProfileString(WakeupSettings, HPFFreq, wakeupSettingsHPFFreq, InifileSaveFilePath);
-            WriteProfileString(WakeupSettings, Sensitivity, wakeupSettingsSensitivity, InifileSaveFilePath);
-            WriteProfileString(MeasurementSettings, Resolution, measurementSettingsResolution, InifileSaveFilePath);
-            WriteProfileString(MeasurementSettings, HPF, measurementSettingsHPF, InifileSaveFilePath);
-            WriteProfileString(MeasurementSettings, HPFFreq, measurementSettingsHPFFreq, InifileSaveFilePath);
-            WriteProfileString(MeasurementSettings, MeasurementFreq, measurementSettingsMeasurementFreq, InifileSaveFilePath);
+            WriteProfileString(WakeupSettings, HPF, this.WakeUpSettingsHPF.ToString(), InifileSaveFilePath);
+            WriteProfileString(WakeupSettings, HPFFreq, this.WakeUpSettingsHPFFreq.ToString(), InifileSaveFilePath);
+            WriteProfileString(WakeupSettings, Sensitivity, this.WakeUpSettingsSensitivity.ToString(), InifileSaveFilePath);
+            WriteProfileString(MeasurementSettings, Resolution, this.MeasurementSettingsResolution.ToString(), InifileSaveFilePath);
+            WriteProfileString(MeasurementSettings, HPF, this.MeasurementSettingsHPF.ToString(), InifileSaveFilePath);
+            WriteProfileString(MeasurementSettings, HPFFreq, this.MeasurementSettingsHPFFreq.ToString(), InifileSaveFilePath);
+            WriteProfileString(MeasurementSettings, MeasurementFreq, this.MeasurementSettingsMeasurementFreq.ToString(), InifileSaveFilePath);
             // An empty file name or version is written as an empty value, not removed.
             WriteProfileString(FileInformation, InfoFileName, FileInformationFileName, InifileSaveFilePath);
             WriteProfileString(FileInformation, Version, FileInformationVersion, InifileSaveFilePath);
