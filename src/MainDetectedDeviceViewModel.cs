@@ -140,7 +140,7 @@ namespace MineRel
         //*****************************************************************//
         //  検知デバイス（表示に関連するパラメータを更新する)      		    //
         //*****************************************************************//
-        private new void ReflectDetectedDevice(bool IsVisibleWiFiPower)
+        private void ReflectDetectedDevice(bool IsVisibleWiFiPower)
         {
 			// A direct cast rather than "as", so a model that is not a DetectedDeviceBase throws
 			// here. Only a null model reaches the branch below.

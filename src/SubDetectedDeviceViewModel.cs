@@ -51,7 +51,7 @@ namespace MineRel
         //*****************************************************************//
         //  検知デバイス（表示に関連するパラメータを更新する)      		    //
         //*****************************************************************//
-        private new void ReflectDetectedDevice(bool IsVisibleWiFiPower)
+        private void ReflectDetectedDevice(bool IsVisibleWiFiPower)
         {
 			// A direct cast: a model of another type throws rather than reaching the null branch.
 			DetectedDeviceBase _targetModel = (DetectedDeviceBase)this.model;
